@@ -402,36 +402,28 @@ namespace PriMusOcx
 	/// These hidden delegates mirror the IPriMusXEvents members one to one, and each signature must
 	/// match its event method, including the by-reference Key for OnKeyPress.
 	/// </summary>
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	[ComVisible(false)]
 	public delegate void IPriMusXEvents_OnActivateEventHandler();
 
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	[ComVisible(false)]
 	public delegate void IPriMusXEvents_OnClickEventHandler();
 
 	[ComVisible(false)]
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	public delegate void IPriMusXEvents_OnCreateEventHandler();
 
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	[ComVisible(false)]
 	public delegate void IPriMusXEvents_OnDblClickEventHandler();
 
 	[ComVisible(false)]
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	public delegate void IPriMusXEvents_OnDeactivateEventHandler();
 
 	[ComVisible(false)]
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	public delegate void IPriMusXEvents_OnDestroyEventHandler();
 
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	[ComVisible(false)]
 	public delegate void IPriMusXEvents_OnKeyPressEventHandler([In][Out] ref short Key);
 
 	[ComVisible(false)]
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	public delegate void IPriMusXEvents_OnPaintEventHandler();
 
 	[Guid("94D6A2E7-4008-4BF9-990C-62C9DA48E256")]
@@ -482,5 +474,38 @@ namespace PriMusOcx
 		[DispId(206)]
 		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
 		bool ConvertiDoc([In][MarshalAs(UnmanagedType.BStr)] string aSrcFileName, [In][MarshalAs(UnmanagedType.BStr)] string aTrgFileName);
+	}
+
+	/// <summary>
+	/// Default interface of the PriMusX control; the DispIds are those of PriMusXClass.
+	/// </summary>
+	[Guid("6A0972AF-946B-4813-B78C-422FE73854B0")]
+	[ComImport]
+	[TypeLibType(TypeLibTypeFlags.FDispatchable | TypeLibTypeFlags.FDual)]
+	public interface IPriMusX
+	{
+		[return: MarshalAs(UnmanagedType.Interface)]
+		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+		[DispId(0xdb)]
+		IPriMusXMain GetPriMusXMain();
+
+		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+		[DispId(0xde)]
+		void SonoAutorizzatoAllUso([In][MarshalAs(UnmanagedType.BStr)] string aApplicazione, [In][MarshalAs(UnmanagedType.BStr)] string aPassword);
+	}
+
+	/// <summary>
+	/// Event interface of IPriMusXEvents; PriMusXClass declares no events, so it carries none.
+	/// </summary>
+	[ComVisible(false)]
+	public interface IPriMusXEvents_Event
+	{
+	}
+
+	[Guid("6A0972AF-946B-4813-B78C-422FE73854B0")]
+	[ComImport]
+	[CoClass(typeof(PriMusXClass))]
+	public interface PriMusX : IPriMusX, IPriMusXEvents_Event
+	{
 	}
 }
