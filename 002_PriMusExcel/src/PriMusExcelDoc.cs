@@ -37,6 +37,17 @@ namespace PriMusExcel
 		public bool IsFirstShow = true;
         public bool IsMessageOK = false;
 
+		/// <summary>
+		/// The views, as the Constant.TP_VISTA_* values; vNote has no fixed entry in the view combo.
+		/// </summary>
+		public enum tpViste
+		{
+			vGeneral = 0,
+			vComputo = 1,
+			vListino = 2,
+			vNote = 3
+		}
+
 		#region " Properties "
 
         public PriMusOcx.IPriMusXEditor IEditorX 

@@ -466,6 +466,71 @@ namespace PriMusExcel {
 		#endregion Utilita2
 
 		#region NuovoDocARpt
+		/// <summary>
+		/// Writes the active view into a new document of the Word application kept in
+		/// WordApplication, which is started again when its process is gone. The view's RTF file is
+		/// included as a field and deleted afterwards; the progress dialog opened by the caller is
+		/// closed.
+		/// </summary>
+		private void NuovoDocumentoOfficeWord() {
+			string wrkRtf="";
+			object wrkMissing=System.Reflection.Missing.Value;
+			object wrkVisible=true;
+			if(FActivePriMusDoc == null) {
+				return;
+			}
+			try {
+				if(! FActivePriMusDoc.IEditorX.Salva()) {
+					return;
+				}
+				FActivePriMusDoc.IEditorX.OfficeDataCmpInit(0); //ordina per ID_ROW le lista
+				IncProgressBar();
+				switch(FActivePriMusDoc.VistaAttiva) {
+					case (int)PriMusExcelDoc.tpViste.vGeneral: //GeneralSheetBis
+						wrkRtf = FActivePriMusDoc.IEditorX.OfficeGetDGRTF();
+						break;
+					case (int)PriMusExcelDoc.tpViste.vListino: //ElencoPrezzi
+						wrkRtf = FActivePriMusDoc.IEditorX.OfficeGetEPRTF(true);
+						break;
+					case (int)PriMusExcelDoc.tpViste.vComputo: //VociComputo + SommParz
+						wrkRtf = FActivePriMusDoc.IEditorX.OfficeGetVCRTF(true);
+						break;
+				}
+				IncProgressBar();
+				if(wrkRtf != "") {
+					if(WordApplication == null || !IsExistProcessId(IdProcessWord)) {
+						WordApplication = new Word.ApplicationClass();
+						Process[] processi = Process.GetProcessesByName("WINWORD");
+						if(processi.Length > 0) {
+							IdProcessWord = processi[processi.Length-1].Id;
+						}
+					}
+					WordApplication.Visible = true;
+					Word.Document wrkDoc = WordApplication.Documents.Add(ref wrkMissing,ref wrkMissing,ref wrkMissing,ref wrkVisible);
+					IncProgressBar();
+					object wrkStart = 0;
+					object wrkEnd = wrkDoc.Content.End;
+					wrkDoc.Range(ref wrkStart,ref wrkEnd).Select();
+					object wrkTipo = Word.WdFieldType.wdFieldInclude;
+					object wrkFile = wrkRtf.Replace(CHR_BARRA,CHR_D_BARRA);
+					object wrkFormato = true;
+					Word.Field wrkField = WordApplication.Selection.Range.Fields.Add(WordApplication.Selection.Range,ref wrkTipo,ref wrkFile,ref wrkFormato);
+					wrkField.ShowCodes = false;
+					IncProgressBar();
+				}
+			} catch(Exception ex) {
+				MessageBox.Show(ex.Message,"PriMus-DCF Excel",MessageBoxButtons.OK ,MessageBoxIcon.Error);
+			} finally {
+				if(wrkRtf != "") {
+					System.IO.File.Delete(wrkRtf);
+				}
+				if(this.DlgMessaggi != null) {
+					this.DlgMessaggi.Close();
+					this.DlgMessaggi = null;
+				}
+			}
+		}
+
 		private void NuovoDocumentoOfficeExcel() {
 			//prepara strutture necessarie
 			string wrkXml="";
@@ -1086,6 +1151,42 @@ namespace PriMusExcel {
 		#endregion Funzioni
 
 		#region SmartDoc EventHandler
+		/// <summary>
+		/// Excel calls it for every workbook that carries the add-in. The editor's main object is
+		/// asked for once, behind the control's licence check, and again after the last workbook
+		/// released it. Each workbook gets its editor document; the application's events are
+		/// registered with the first one.
+		/// </summary>
+		public void SmartDocInitialize(string ApplicationName, object Document, string SolutionPath, string SolutionRegKeyRoot) {
+			try {
+				objWork = (Excel.Workbook)Document;
+				if(objApp == null) {
+					objApp = objWork.Application;
+					objApp.WorkbookBeforeSave += new Excel.AppEvents_WorkbookBeforeSaveEventHandler(this.ThisWorkbook_BeforSave);
+					objApp.WorkbookBeforeClose += new Excel.AppEvents_WorkbookBeforeCloseEventHandler(this.ThisWorkbook_BeforClose);
+					objApp.WorkbookDeactivate += new Excel.AppEvents_WorkbookDeactivateEventHandler(this.objApp_WorkbookDeactivate);
+					objApp.CommandBars.OnUpdate += new _CommandBarsEvents_OnUpdateEventHandler(this.ThisWorkbook_CommandBars_OnUpdate);
+				}
+				if(IPriMusXMain == null) {
+					PriMusXOffice = new PriMusXForOffice.PriMusXOfficeClass();
+					IPriMusOCX = PriMusXOffice.GetPriMusX();
+					IPriMusOCX.SonoAutorizzatoAllUso(GetApplicazione(),GetPassword());
+					IPriMusXMain = IPriMusOCX.GetPriMusXMain();
+				}
+				InitProgressBar("Apertura documento in corso...");
+				PriMusExcelDoc wrkDoc = new PriMusExcelDoc();
+				wrkDoc.InitVariabili(objWork,IPriMusXMain);
+				if(FTableObj == null) {
+					FTableObj = new Hashtable();
+				}
+				FTableObj.Add(objWork,wrkDoc);
+				FActivePriMusDoc = wrkDoc;
+				objWork.BeforeXmlImport += new Excel.WorkbookEvents_BeforeXmlImportEventHandler(this.ThisWorkbook_BeforeXmlImport);
+				objWork.AfterXmlImport += new Excel.WorkbookEvents_AfterXmlImportEventHandler(this.ThisWorkbook_AfterXmlImport);
+			} catch(Exception ex) {
+				MessageBox.Show(ex.Message,"PriMus-DCF Excel",MessageBoxButtons.OK ,MessageBoxIcon.Error);
+			}
+		}
 		public string get_SmartDocXmlTypeName(int XMLTypeID) {
 			string wrStr="";
 			switch(XMLTypeID) {
