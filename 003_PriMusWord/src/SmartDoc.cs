@@ -11,6 +11,8 @@ using Microsoft.Office.Interop.Word;
 using PriMusXForOffice;
 using Application = Microsoft.Office.Interop.Word.Application;
 using FileDialog = Microsoft.Office.Core.FileDialog;
+using DlgMessaggi = PriMusExcel.DlgMessaggi;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace PriMusWord
 {
@@ -990,6 +992,30 @@ namespace PriMusWord
 
 
         /// <summary>
+        /// Removes the editor window, closes the document's editor and forgets the document. With
+        /// the last document the editor objects are released too.
+        /// </summary>
+        private void RemoveObject(Document aDoc)
+        {
+            if (FTableObj != null && FTableObj.ContainsKey(aDoc))
+            {
+                TimerVista.Stop();
+                ((PriMusWordDoc)FTableObj[aDoc]).IEditorX.OfficeIniectRemoveWin();
+                ((PriMusWordDoc)FTableObj[aDoc]).IsEdPriMus = false;
+                ((PriMusWordDoc)FTableObj[aDoc]).ChiudiDocumento();
+                FTableObj.Remove(aDoc);
+                if (FTableObj.Count == 0)
+                {
+                    IPriMusXMain = null;
+                    IPriMusOCX = null;
+                    PriMusXOffice = null;
+                    ExcelApplication = null;
+                    GC.Collect();
+                }
+            }
+        }
+
+        /// <summary>
         /// Exports the active view into a new Word document as an included RTF. It does nothing
         /// when there is no active document or the editor's Salva returns false.
         /// </summary>
@@ -1074,6 +1100,135 @@ namespace PriMusWord
                 }
             }
 
+        }
+
+        /// <summary>
+        /// Exports the active view into a new workbook of the Excel application kept in
+        /// ExcelApplication, started again when its process is gone. The workbook is made from the
+        /// view's print template and its table filled through the template's XML map; partial sums
+        /// are right-aligned and the pictures placed on their rows. Like the Word export it does
+        /// nothing when the editor's Salva returns false.
+        /// </summary>
+        private void NuovoDocumento_Excel()
+        {
+            string s = "";
+            string lFile = "";
+            string[] nameSpace = { Constant.NAMESPACE_DG, Constant.NAMESPACE_VC, Constant.NAMESPACE_EP };
+
+            if (FActivePriMusDoc == null) { return; }
+            if (!FActivePriMusDoc.IEditorX.Salva()) { return; }
+            int vista = FActivePriMusDoc.VistaAttiva;
+            PriMusOcx.IPriMusXEditor ed = FActivePriMusDoc.IEditorX;
+
+            try
+            {
+                InitProgressBar("Composizione Documento Excel in corso...");
+                DlgMessaggi.PbStep = NUMCOLONNEVC;
+                IncProgressBar();
+                FActivePriMusDoc.Doc.Saved = false;
+                ed.OfficeDataCmpInit(0);
+                switch (vista)
+                {
+                    case 0:
+                        s = ed.OfficeGetDGXml();
+                        break;
+                    case 2:
+                        s = ed.OfficeGetEPXml(true, false);
+                        break;
+                    case 1:
+                        s = ed.OfficeGetVCXml(true, false);
+                        break;
+                }
+                IncProgressBar();
+                if (s != "")
+                {
+                    ed.OfficeDataCmpUpdateLs();
+                    if (ExcelApplication == null || !IsExistProcessId(IdProcessExcel))
+                    {
+                        ExcelApplication = new Excel.ApplicationClass();
+                        Process[] oProcess = Process.GetProcessesByName("EXCEL");
+                        if (oProcess.Length > 0)
+                        {
+                            IdProcessExcel = oProcess[oProcess.Length - 1].Id;
+                        }
+                    }
+                    ExcelApplication.Visible = true;
+                    lFile = GetFileTemplateStampa(vista);
+                    Excel.Workbook wb = ExcelApplication.Workbooks.Add(lFile);
+                    Excel.XmlMap map = GetMappingFromNamespace(wb, nameSpace[vista]);
+                    IncProgressBar();
+                    if (vista == 0)
+                    {
+                        map.Import(s, true);
+                    }
+                    else
+                    {
+                        Excel.Worksheet ws = (Excel.Worksheet)wb.ActiveSheet;
+                        Excel.ListObject table = ws.ListObjects[1];
+                        map.ImportXml(s, true);
+                        table.DataBodyRange.NumberFormat = "Standard";
+                        IncProgressBar();
+                        int[] rows = null;
+                        int nImg = 0;
+                        if (vista == 1)
+                        {
+                            FActivePriMusDoc.InitListRowVC();
+                            rows = FActivePriMusDoc.ListRowVC;
+                            for (int i = 0; i < ed.OfficeGetLsSomParzCount(); i++)
+                            {
+                                int Row = Array.IndexOf(rows, ed.OfficeGetLsSomParzIDRow(i)) + 1;
+                                ((Excel.Range)table.ListRows[Row].Range.Cells[1, 3]).HorizontalAlignment = Excel.Constants.xlRight;
+                            }
+                            nImg = ed.OfficeGetLsImageVCCount();
+                        }
+                        else
+                        {
+                            FActivePriMusDoc.InitListRowEP();
+                            rows = FActivePriMusDoc.ListRowEP;
+                            nImg = ed.OfficeGetLsImageEPCount();
+                        }
+                        IncProgressBar();
+                        for (int i = 0; i < nImg; i++)
+                        {
+                            int idRow = vista == 1 ? ed.OfficeGetLsImageVCIDRow(i) : ed.OfficeGetLsImageEPIDRow(i);
+                            string img = vista == 1 ? ed.OfficeGetLsImageVCValue(i) : ed.OfficeGetLsImageEPValue(i);
+                            if (img != "")
+                            {
+                                Excel.Range cell = (Excel.Range)table.ListRows[Array.IndexOf(rows, idRow) + 1].Range.Cells[1, 3];
+                                Excel.Shape shape = ws.Shapes.AddPicture(img, MsoTriState.msoTrue, MsoTriState.msoTrue,
+                                    Convert.ToInt32(cell.Left) + 5, Convert.ToInt32(cell.Top) + Convert.ToInt32(cell.Height) - 1,
+                                    Convert.ToInt32(cell.Width) - 10, Convert.ToInt32(cell.Width));
+                                File.Delete(img);
+                                shape.Placement = Excel.XlPlacement.xlMoveAndSize;
+                                cell.RowHeight = shape.Height + 20;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (System.Exception e)
+            {
+                MessageBox.Show(e.Message, "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+            }
+            finally
+            {
+                // The template copy and the general data file are temporary; the other views'
+                // XML stays in memory.
+                if (lFile != "")
+                {
+                    File.Delete(lFile);
+                }
+                if (vista == 0 && s != "")
+                {
+                    File.Delete(s);
+                }
+                IncProgressBar();
+                if (DlgMessaggi != null)
+                {
+                    DlgMessaggi.Close();
+                    DlgMessaggi = null;
+                }
+            }
         }
 
         /// <summary>
@@ -1248,6 +1403,45 @@ namespace PriMusWord
                 }
             }
             return lMapping;
+        }
+
+        /// <summary>
+        /// Word calls it for every document that carries the add-in. The editor's main object is
+        /// asked for once, behind the control's licence check, and again after the last document
+        /// released it. Each document gets its editor document; the application's events are
+        /// registered with the first one.
+        /// </summary>
+        public void SmartDocInitialize(string ApplicationName, object Document, string SolutionPath, string SolutionRegKeyRoot)
+        {
+            try
+            {
+                objDoc = (Microsoft.Office.Interop.Word.Document)Document;
+                if (objApp == null)
+                {
+                    objApp = objDoc.Application;
+                    objApp.DocumentBeforeSave += new ApplicationEvents4_DocumentBeforeSaveEventHandler(thisDocument_BeforSave);
+                    objApp.DocumentBeforeClose += new ApplicationEvents4_DocumentBeforeCloseEventHandler(thisDocument_BeforClose);
+                    objApp.WindowActivate += new ApplicationEvents4_WindowActivateEventHandler(thisDocument_WindowActivate);
+                    objApp.DocumentChange += new ApplicationEvents4_DocumentChangeEventHandler(thisDocument_DocumentChange);
+                    objApp.CommandBars.OnUpdate += new _CommandBarsEvents_OnUpdateEventHandler(thisDocument_CommandBars_OnUpdate);
+                }
+                if (IPriMusXMain == null)
+                {
+                    PriMusXOffice = new PriMusXOfficeClass();
+                    IPriMusOCX = PriMusXOffice.GetPriMusX();
+                    IPriMusOCX.SonoAutorizzatoAllUso(GetApplicazione(), GetPassword());
+                    IPriMusXMain = IPriMusOCX.GetPriMusXMain();
+                }
+                InitProgressBar("Apertura documento in corso...");
+                PriMusWordDoc doc = new PriMusWordDoc();
+                doc.InitVariabili(objDoc, IPriMusXMain);
+                FTableObj.Add(objDoc, doc);
+                FActivePriMusDoc = doc;
+            }
+            catch (System.Exception e)
+            {
+                MessageBox.Show(e.Message, "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+            }
         }
 
         public string get_SmartDocXmlTypeName(int XMLTypeID)
