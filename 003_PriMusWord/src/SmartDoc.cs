@@ -1707,6 +1707,7 @@ namespace PriMusWord
                                     IncProgressBar();
 
                                     FActivePriMusDoc.IEditorX.OfficeIniectInsertWin();
+                                    FActivePriMusDoc.IEditorX.VistaAttiva = FActivePriMusDoc.VistaAttiva;
 
                                     FActivePriMusDoc.IsEdPriMus = true;
 
