@@ -48,7 +48,16 @@ namespace Microsoft.Office.Interop.Word
 			Documents = new Documents(this);
 		}
 
-		public Document ActiveDocument { get { return FAttivo; } }
+		/// <summary>With no document open Word refuses it with a COM error.</summary>
+		public Document ActiveDocument
+		{
+			get
+			{
+				if (FAttivo == null)
+					throw new global::System.Runtime.InteropServices.COMException("Nessun documento aperto.");
+				return FAttivo;
+			}
+		}
 		public Window ActiveWindow { get { return FAttivo == null ? null : FAttivo.Finestra; } }
 
 		/// <summary>The same dialog object for each type, as Office hands out.</summary>
