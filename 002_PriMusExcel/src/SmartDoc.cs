@@ -51,6 +51,7 @@ namespace PriMusExcel {
 		private Excel.Workbook    appoggioWorkBPriMus = null;
 		private Excel.Workbook    appoggioWorkBExcel  = null;
 		private bool              doChange = true;
+		private bool              isEventiRegistrati = false;
 		//di controllo
 		private const string FILE_TEMPLATE="PriMusExcel.PriMusExcel_TEMPLATE.xls";
 		private const string FILE_TMP="Documento.tmp";
@@ -1155,18 +1156,12 @@ namespace PriMusExcel {
 		/// Excel calls it for every workbook that carries the add-in. The editor's main object is
 		/// asked for once, behind the control's licence check, and again after the last workbook
 		/// released it. Each workbook gets its editor document; the application's events are
-		/// registered with the first one.
+		/// registered once, with the first workbook that gets one.
 		/// </summary>
 		public void SmartDocInitialize(string ApplicationName, object Document, string SolutionPath, string SolutionRegKeyRoot) {
 			try {
 				objWork = (Excel.Workbook)Document;
-				if(objApp == null) {
-					objApp = objWork.Application;
-					objApp.WorkbookBeforeSave += new Excel.AppEvents_WorkbookBeforeSaveEventHandler(this.ThisWorkbook_BeforSave);
-					objApp.WorkbookBeforeClose += new Excel.AppEvents_WorkbookBeforeCloseEventHandler(this.ThisWorkbook_BeforClose);
-					objApp.WorkbookDeactivate += new Excel.AppEvents_WorkbookDeactivateEventHandler(this.objApp_WorkbookDeactivate);
-					objApp.CommandBars.OnUpdate += new _CommandBarsEvents_OnUpdateEventHandler(this.ThisWorkbook_CommandBars_OnUpdate);
-				}
+				objApp = objWork.Application;
 				if(IPriMusXMain == null) {
 					PriMusXOffice = new PriMusXForOffice.PriMusXOfficeClass();
 					IPriMusOCX = PriMusXOffice.GetPriMusX();
@@ -1183,6 +1178,13 @@ namespace PriMusExcel {
 				FActivePriMusDoc = wrkDoc;
 				objWork.BeforeXmlImport += new Excel.WorkbookEvents_BeforeXmlImportEventHandler(this.ThisWorkbook_BeforeXmlImport);
 				objWork.AfterXmlImport += new Excel.WorkbookEvents_AfterXmlImportEventHandler(this.ThisWorkbook_AfterXmlImport);
+				if(!isEventiRegistrati) {
+					objApp.WorkbookBeforeSave += new Excel.AppEvents_WorkbookBeforeSaveEventHandler(this.ThisWorkbook_BeforSave);
+					objApp.WorkbookBeforeClose += new Excel.AppEvents_WorkbookBeforeCloseEventHandler(this.ThisWorkbook_BeforClose);
+					objApp.WorkbookDeactivate += new Excel.AppEvents_WorkbookDeactivateEventHandler(this.objApp_WorkbookDeactivate);
+					objApp.CommandBars.OnUpdate += new _CommandBarsEvents_OnUpdateEventHandler(this.ThisWorkbook_CommandBars_OnUpdate);
+					isEventiRegistrati = true;
+				}
 			} catch(Exception ex) {
 				MessageBox.Show(ex.Message,"PriMus-DCF Excel",MessageBoxButtons.OK ,MessageBoxIcon.Error);
 			}

@@ -120,6 +120,7 @@ namespace PriMusWord
 
         private PriMusWordDoc OldFActivePriMusDoc = null;
         private bool IsSetOldFactive = false;
+        private bool IsEventiRegistrati = false;
         private DlgMessaggi DlgMessaggi = null;
         private int IdProcessExcel = 0;
         #endregion
@@ -1409,22 +1410,14 @@ namespace PriMusWord
         /// Word calls it for every document that carries the add-in. The editor's main object is
         /// asked for once, behind the control's licence check, and again after the last document
         /// released it. Each document gets its editor document; the application's events are
-        /// registered with the first one.
+        /// registered once, with the first document that gets one.
         /// </summary>
         public void SmartDocInitialize(string ApplicationName, object Document, string SolutionPath, string SolutionRegKeyRoot)
         {
             try
             {
                 objDoc = (Microsoft.Office.Interop.Word.Document)Document;
-                if (objApp == null)
-                {
-                    objApp = objDoc.Application;
-                    objApp.DocumentBeforeSave += new ApplicationEvents4_DocumentBeforeSaveEventHandler(thisDocument_BeforSave);
-                    objApp.DocumentBeforeClose += new ApplicationEvents4_DocumentBeforeCloseEventHandler(thisDocument_BeforClose);
-                    objApp.WindowActivate += new ApplicationEvents4_WindowActivateEventHandler(thisDocument_WindowActivate);
-                    objApp.DocumentChange += new ApplicationEvents4_DocumentChangeEventHandler(thisDocument_DocumentChange);
-                    objApp.CommandBars.OnUpdate += new _CommandBarsEvents_OnUpdateEventHandler(thisDocument_CommandBars_OnUpdate);
-                }
+                objApp = objDoc.Application;
                 if (IPriMusXMain == null)
                 {
                     PriMusXOffice = new PriMusXOfficeClass();
@@ -1437,6 +1430,15 @@ namespace PriMusWord
                 doc.InitVariabili(objDoc, IPriMusXMain);
                 FTableObj.Add(objDoc, doc);
                 FActivePriMusDoc = doc;
+                if (!IsEventiRegistrati)
+                {
+                    objApp.DocumentBeforeSave += new ApplicationEvents4_DocumentBeforeSaveEventHandler(thisDocument_BeforSave);
+                    objApp.DocumentBeforeClose += new ApplicationEvents4_DocumentBeforeCloseEventHandler(thisDocument_BeforClose);
+                    objApp.WindowActivate += new ApplicationEvents4_WindowActivateEventHandler(thisDocument_WindowActivate);
+                    objApp.DocumentChange += new ApplicationEvents4_DocumentChangeEventHandler(thisDocument_DocumentChange);
+                    objApp.CommandBars.OnUpdate += new _CommandBarsEvents_OnUpdateEventHandler(thisDocument_CommandBars_OnUpdate);
+                    IsEventiRegistrati = true;
+                }
             }
             catch (System.Exception e)
             {
