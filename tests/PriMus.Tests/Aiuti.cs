@@ -29,7 +29,7 @@ namespace PriMus.Tests
 		private void Rispondi(object aSender, EventArgs e)
 		{
 			foreach (Form vForm in Application.OpenForms.Cast<Form>().ToList())
-				if (vForm.GetType().Name == "MessageBoxForm" && FViste.Add(vForm))
+				if (vForm.GetType().Name == "MessageBoxForm" && vForm.Visible && FViste.Add(vForm))
 				{
 					Testi.Add((string)vForm.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(vForm));
 					vForm.DialogResult = FRisposte.Count > 0 ? FRisposte.Dequeue() : DialogResult.OK;
