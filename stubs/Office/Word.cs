@@ -374,8 +374,6 @@ namespace Microsoft.Office.Interop.Word
 	{
 		internal Document Doc;
 		public Range Range { get { return Doc.Content; } }
-		public string BaseName { get { return Doc.Radice.LocalName; } }
-		public string NamespaceURI { get { return Doc.Radice.NamespaceName; } }
 	}
 
 	/// <summary>The attached schema's nodes: the root node alone.</summary>

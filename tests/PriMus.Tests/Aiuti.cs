@@ -54,11 +54,6 @@ namespace PriMus.Tests
 			aOggetto.GetType().GetField(aNome, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(aOggetto, aValore);
 		}
 
-		public static void Invoca(object aOggetto, string aNome, params object[] aArgomenti)
-		{
-			aOggetto.GetType().GetMethod(aNome, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(aOggetto, aArgomenti);
-		}
-
 		/// <summary>Lets the Windows Forms timers tick for a while.</summary>
 		public static void Pompa(int aMillisecondi)
 		{
