@@ -42,13 +42,8 @@ namespace OfficeHost
 		/// <summary>Loads the add-in for a document that carries its schema and builds its task pane.</summary>
 		protected void Carica(object aDoc, SmartDocument aSmartDoc, string aSchema)
 		{
-			if (aSmartDoc.SolutionID != aSchema)
-				return;
-			Aggiunta.SmartDocInitialize(Nome, aDoc, "", "");
-			aSmartDoc.Soluzione = Aggiunta;
-			aSmartDoc.NomeApplicazione = Nome;
-			aSmartDoc.Documento = aDoc;
-			aSmartDoc.RefreshPane();
+			if (aSmartDoc.Carica(aSchema, Aggiunta, Nome, aDoc))
+				aSmartDoc.RefreshPane();
 		}
 
 		/// <summary>Prints the active document's task pane when it was built again since the last time.</summary>

@@ -146,6 +146,21 @@ namespace Microsoft.Office.Core
 		public int Aggiornamenti;
 		private const int LOCALE_ID = 1040;
 
+		/// <summary>
+		/// Office's start of a solution: a document that carries aSolutionID gets the add-in, which
+		/// SmartDocInitialize ties to it. False for a document that does not carry it.
+		/// </summary>
+		public bool Carica(string aSolutionID, ISmartDocument aSoluzione, string aNomeApplicazione, object aDocumento)
+		{
+			if (SolutionID != aSolutionID)
+				return false;
+			aSoluzione.SmartDocInitialize(aNomeApplicazione, aDocumento, "", "");
+			Soluzione = aSoluzione;
+			NomeApplicazione = aNomeApplicazione;
+			Documento = aDocumento;
+			return true;
+		}
+
 		public void RefreshPane()
 		{
 			if (Soluzione == null)

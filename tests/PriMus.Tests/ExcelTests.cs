@@ -29,12 +29,7 @@ namespace PriMus.Tests
 		/// <summary>Office's part: the add-in for each workbook that carries its schema.</summary>
 		private void Inizializza(Workbook aWb)
 		{
-			if (aWb.SmartDocument.SolutionID != "PriMus-DCFExcel")
-				return;
-			Sd.SmartDocInitialize("Excel", aWb, "", "");
-			aWb.SmartDocument.Soluzione = Sd;
-			aWb.SmartDocument.NomeApplicazione = "Excel";
-			aWb.SmartDocument.Documento = aWb;
+			aWb.SmartDocument.Carica("PriMus-DCFExcel", Sd, "Excel", aWb);
 		}
 
 		public Workbook Nuovo(string aTipo)

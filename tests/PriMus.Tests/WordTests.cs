@@ -30,12 +30,7 @@ namespace PriMus.Tests
 		/// <summary>Office's part: the add-in for each document that carries its schema.</summary>
 		private void Inizializza(Document aDoc)
 		{
-			if (aDoc.SmartDocument.SolutionID != "PriMus-DCFWord")
-				return;
-			Sd.SmartDocInitialize("Word", aDoc, "", "");
-			aDoc.SmartDocument.Soluzione = Sd;
-			aDoc.SmartDocument.NomeApplicazione = "Word";
-			aDoc.SmartDocument.Documento = aDoc;
+			aDoc.SmartDocument.Carica("PriMus-DCFWord", Sd, "Word", aDoc);
 		}
 
 		public Document Nuovo(string aTipo)
