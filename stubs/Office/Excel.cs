@@ -22,6 +22,7 @@ namespace Microsoft.Office.Interop.Excel
 	public delegate void AppEvents_WorkbookBeforeSaveEventHandler(Workbook Wb, bool SaveAsUI, ref bool Cancel);
 	public delegate void AppEvents_WorkbookBeforeCloseEventHandler(Workbook Wb, ref bool Cancel);
 	public delegate void AppEvents_WorkbookDeactivateEventHandler(Workbook Wb);
+	public delegate void AppEvents_WindowActivateEventHandler(Workbook Wb, Window Wn);
 	public delegate void AppEvents_NewWorkbookEventHandler(Workbook Wb);
 	public delegate void AppEvents_WorkbookOpenEventHandler(Workbook Wb);
 	public delegate void WorkbookEvents_BeforeXmlImportEventHandler(XmlMap Map, string Url, bool IsRefresh, ref bool Cancel);
@@ -45,11 +46,13 @@ namespace Microsoft.Office.Interop.Excel
 		public XlWindowState WindowState = XlWindowState.xlNormal;
 		internal Range Appunti;
 		private Workbook FAttiva;
+		private List<Workbook> FOrdine = new List<Workbook>(); // by activation, the active one last
 		private Dictionary<MsoFileDialogType, FileDialog> FDialoghi = new Dictionary<MsoFileDialogType, FileDialog>();
 
 		public event AppEvents_WorkbookBeforeSaveEventHandler WorkbookBeforeSave;
 		public event AppEvents_WorkbookBeforeCloseEventHandler WorkbookBeforeClose;
 		public event AppEvents_WorkbookDeactivateEventHandler WorkbookDeactivate;
+		public event AppEvents_WindowActivateEventHandler WindowActivate;
 		public event AppEvents_NewWorkbookEventHandler NewWorkbook;
 		public event AppEvents_WorkbookOpenEventHandler WorkbookOpen;
 
@@ -74,15 +77,20 @@ namespace Microsoft.Office.Interop.Excel
 			return FDialoghi[fileDialogType];
 		}
 
-		/// <summary>Makes aWb the active workbook: the one left gets WorkbookDeactivate, then the command bars update.</summary>
+		/// <summary>Makes aWb the active workbook: the one left gets WorkbookDeactivate, aWb gets WindowActivate, then the command bars update.</summary>
 		internal void Attiva(Workbook aWb)
 		{
 			if (FAttiva == aWb)
 				return;
 			Workbook vLasciata = FAttiva;
 			FAttiva = aWb;
+			FOrdine.Remove(aWb);
+			if (aWb != null)
+				FOrdine.Add(aWb);
 			if (vLasciata != null && WorkbookDeactivate != null)
 				WorkbookDeactivate(vLasciata);
+			if (aWb != null && WindowActivate != null)
+				WindowActivate(aWb, aWb.Finestra);
 			CommandBars.Aggiorna();
 		}
 
@@ -113,8 +121,9 @@ namespace Microsoft.Office.Interop.Excel
 
 		internal void Chiusa(Workbook aWb)
 		{
+			FOrdine.Remove(aWb);
 			if (FAttiva == aWb)
-				Attiva(Workbooks.Count > 0 ? Workbooks[Workbooks.Count] : null);
+				Attiva(FOrdine.LastOrDefault());
 		}
 	}
 
