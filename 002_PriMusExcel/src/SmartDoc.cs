@@ -424,9 +424,15 @@ namespace PriMusExcel {
 				}
 			}catch{}
 		}
-		//NON USO
 		private void   objApp_WindowActivate(Excel.Workbook aWbk, Excel.Window aWin) {
+			if(FTableObj!=null && FTableObj.ContainsKey(aWbk)) {
+				FActivePriMusDoc = (PriMusExcelDoc)FTableObj[aWbk];
+				if(FActivePriMusDoc.IsEdPriMus) {
+					TimerVista.Start();
+				}
+			}
 		}
+		//NON USO
 		private void   objApp_WindowDeactivate(Excel.Workbook aWbk, Excel.Window aWin) {
 		}
 		private void objApp_WorkbookOpen(Excel.Workbook aWbk) {
@@ -1182,6 +1188,7 @@ namespace PriMusExcel {
 					objApp.WorkbookBeforeSave += new Excel.AppEvents_WorkbookBeforeSaveEventHandler(this.ThisWorkbook_BeforSave);
 					objApp.WorkbookBeforeClose += new Excel.AppEvents_WorkbookBeforeCloseEventHandler(this.ThisWorkbook_BeforClose);
 					objApp.WorkbookDeactivate += new Excel.AppEvents_WorkbookDeactivateEventHandler(this.objApp_WorkbookDeactivate);
+					objApp.WindowActivate += new Excel.AppEvents_WindowActivateEventHandler(this.objApp_WindowActivate);
 					objApp.CommandBars.OnUpdate += new _CommandBarsEvents_OnUpdateEventHandler(this.ThisWorkbook_CommandBars_OnUpdate);
 					isEventiRegistrati = true;
 				}

@@ -371,6 +371,23 @@ namespace PriMus.Tests
 			vWb.Activate();
 			Assert.True(vEditor.Abilitato);
 
+			// Back to the first of two PriMus workbooks: Excel's save stores its own data, and once
+			// the second is closed the pane acts on the first.
+			Workbook vSeconda = vProva.Nuovo("Listino");
+			vWb.Activate();
+			Aiuti.Carica(vEditor, Aiuti.Dcf(1, 2));
+			vWb.SaveAs(Aiuti.Temp("A.xls"));
+			Assert.Equal(vEditor.HexData, ExcelProva.Cella(vWb, 1, 1));
+			vSeconda.Activate();
+			using (Messaggi vMsg = new Messaggi(DialogResult.No))
+			{
+				vSeconda.Close();
+				vProva.Click(22);
+				Aiuti.Pompa(200);
+				Assert.Single(vMsg.Testi);
+			}
+			Assert.True(vEditor.Abilitato);
+
 			vWb.SmartDocument.SolutionID = "";
 			vWb.SmartDocument.SolutionURL = "";
 			using (Messaggi vMsg = new Messaggi())
