@@ -917,8 +917,9 @@ namespace PriMusExcel {
 							switch(ret) {
 								case DialogResult.Yes: 	aBol2=false;
 													// SalvaDocumento returns true only when the Save-As
-													// dialog was cancelled during a close. In that case
-													// the loop asks again and the close stays cancelled.
+													// dialog was cancelled, or the save failed, during a
+													// close. Then the loop asks again and the close stays
+													// cancelled.
 													isMsg = this.SalvaDocumento(true,WorkB);
 													if(isMsg) {
 														aBol2=true;
@@ -1046,6 +1047,7 @@ namespace PriMusExcel {
 					}
 				}
 			} catch(Exception ex) {
+				ret = isOnClose;
 				MessageBox.Show(ex.Message,"PriMus-DCF Excel",MessageBoxButtons.OK ,MessageBoxIcon.Error);
 			}
 			return ret; //si suppine di aver salvato corettamente il documento PriMus

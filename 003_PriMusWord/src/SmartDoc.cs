@@ -720,8 +720,9 @@ namespace PriMusWord
                         if (!FActivePriMusDoc.Doc.Saved || ((FActivePriMusDoc.IEditorX.GetDocChanged() || FActivePriMusDoc.IEditorX.OfficeIsNewDoc()) && FActivePriMusDoc.Doc == aDoc))
                         {
                             // The loop repeats the question while SalvaDocumento returns true,
-                            // which means the Save As dialog was dismissed during close. The user
-                            // is asked again rather than the document being closed unsaved.
+                            // which means the Save As dialog was dismissed, or the save failed,
+                            // during close. The user is asked again rather than the document
+                            // being closed unsaved.
                             while (Do)
                             {
                                 try
@@ -884,8 +885,8 @@ namespace PriMusWord
 
         /// <summary>
         /// Saves aDoc in place when its file exists, and otherwise through Save As. It returns true
-        /// only when called during close and the Save As dialog was dismissed, which the callers
-        /// read as "not saved, cancel the close".
+        /// only when called during close and the Save As dialog was dismissed or the save failed,
+        /// which the callers read as "not saved, cancel the close".
         /// </summary>
         private bool SalvaDocumento(bool isOnClose, Document aDoc)
         {
@@ -982,6 +983,7 @@ namespace PriMusWord
             }
             catch (System.Exception e)
             {
+                b = isOnClose;
                 MessageBox.Show(e.Message, "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Stop);
             }
 

@@ -218,6 +218,14 @@ namespace PriMus.Tests
 			vEditor.Cambiato = true;
 			string vHex = vEditor.HexData;
 			Workbook vAltro = vProva.Nuovo("Listino");
+			// Yes with a save that fails (the file is open elsewhere) asks again and keeps it open.
+			using (new FileStream(vFile, FileMode.Open, FileAccess.Read, FileShare.None))
+			using (Messaggi vMsg = new Messaggi(DialogResult.Yes, DialogResult.OK, DialogResult.Cancel))
+			{
+				vWb.Close();
+				Assert.Equal(3, vMsg.Testi.Count);
+			}
+			Assert.Equal(2, vProva.App.Workbooks.Count);
 			using (Messaggi vMsg = new Messaggi(DialogResult.Yes))
 				vWb.Close();
 			Assert.Equal(1, vProva.App.Workbooks.Count);

@@ -207,6 +207,14 @@ namespace PriMus.Tests
 			string vHex = vEditor.HexData;
 			Document vAltro = vProva.Nuovo("Listino");
 			vDoc.Activate();
+			// Yes with a save that fails (the file is open elsewhere) asks again and keeps it open.
+			using (new FileStream(vFile, FileMode.Open, FileAccess.Read, FileShare.None))
+			using (Messaggi vMsg = new Messaggi(DialogResult.Yes, DialogResult.OK, DialogResult.Cancel))
+			{
+				vDoc.Close();
+				Assert.Equal(3, vMsg.Testi.Count);
+			}
+			Assert.Equal(2, vProva.App.Documents.Count);
 			using (Messaggi vMsg = new Messaggi(DialogResult.Yes))
 				vDoc.Close();
 			Assert.Equal(1, vProva.App.Documents.Count);
