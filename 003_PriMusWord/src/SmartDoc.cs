@@ -298,7 +298,7 @@ namespace PriMusWord
         private void thisDocument_BeforSave(Document aDoc, ref bool aBol1, ref bool aBol2)
         {
 
-            if (FActivePriMusDoc.Doc == aDoc)
+            if (FActivePriMusDoc != null && FActivePriMusDoc.Doc == aDoc)
             {
                 FActivePriMusDoc.SalvaDocumento();
             }
@@ -313,7 +313,7 @@ namespace PriMusWord
         {
             try
             {
-                if (FActivePriMusDoc.IEditorX != null)
+                if (FActivePriMusDoc != null && FActivePriMusDoc.IEditorX != null)
                 {
                     // If the editor refuses to close, the close is cancelled before any save
                     // question is asked.

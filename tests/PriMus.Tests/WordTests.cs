@@ -156,6 +156,12 @@ namespace PriMus.Tests
 			WordProva vRiaperto = new WordProva();
 			Document vDoc2 = vRiaperto.App.Documents.Open(vFile);
 			Assert.Equal(vEditor.HexData, vRiaperto.Editor(vDoc2).HexData);
+
+			// A plain document, active with no estimate in front of it, is saved as Word saves it.
+			object vMancante = Missing.Value;
+			Document vSemplice = vProva.App.Documents.Add(ref vMancante, ref vMancante, ref vMancante, ref vMancante);
+			vSemplice.SaveAs(Aiuti.Temp("Semplice.doc"));
+			Assert.True(vSemplice.Saved);
 		}
 
 		[Fact]
@@ -228,6 +234,17 @@ namespace PriMus.Tests
 			Assert.Equal(0, vProva.App.Documents.Count);
 			Assert.Empty(vProva.Main.Editori);
 			Assert.Null(Aiuti.Campo(vProva.Sd, "IPriMusXMain"));
+
+			// A plain document closing with no estimate in front of it gets Word's question.
+			object vMancante = Missing.Value;
+			Document vSemplice = vProva.App.Documents.Add(ref vMancante, ref vMancante, ref vMancante, ref vMancante);
+			vSemplice.Saved = false;
+			using (Messaggi vMsg = new Messaggi(DialogResult.No))
+			{
+				vSemplice.Close();
+				Assert.StartsWith("Salvare le modifiche", vMsg.Testi.Single());
+			}
+			Assert.Equal(0, vProva.App.Documents.Count);
 		}
 
 		[Fact]
