@@ -830,9 +830,9 @@ namespace PriMusExcel {
 				bu=null;
 				WrkAss = null;
 				WrkTabStrF=null;
-				// If File.Open throws, WrkTabF is still null here and Close throws from the
-				// finally block.
-				WrkTabF.Close();
+				if(WrkTabF != null) {
+					WrkTabF.Close();
+				}
 				WrkTabF=null;
 				objApp.Cursor = Excel.XlMousePointer.xlDefault;
 			}
@@ -870,7 +870,9 @@ namespace PriMusExcel {
 				bu=null;
 				WrkAss = null;
 				WrkTabStrF=null;
-				WrkTabF.Close();
+				if(WrkTabF != null) {
+					WrkTabF.Close();
+				}
 				WrkTabF=null;
 				objApp.Cursor = Excel.XlMousePointer.xlDefault;
 			}

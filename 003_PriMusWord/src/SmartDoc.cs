@@ -511,7 +511,10 @@ namespace PriMusWord
                 btar = null;
                 assem = null;
                 strm = null;
-                fs.Close();
+                if (fs != null)
+                {
+                    fs.Close();
+                }
                 fs = null;
                 objApp.System.Cursor = WdCursorType.wdCursorNormal;
             }
@@ -1312,7 +1315,10 @@ namespace PriMusWord
                 btar = null;
                 assem = null;
                 strm = null;
-                fs.Close();
+                if (fs != null)
+                {
+                    fs.Close();
+                }
                 fs = null;
                 objApp.System.Cursor = WdCursorType.wdCursorNormal;
             }

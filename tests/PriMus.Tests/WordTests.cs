@@ -321,6 +321,16 @@ namespace PriMus.Tests
 			Document vDoc = vProva.Nuovo("Computo");
 			Aiuti.Carica(vProva.Editor(vDoc), Aiuti.Dcf(1, 3, Aiuti.Immagine()));
 			vProva.Doc(vDoc).VistaAttiva = 1;
+			// A print template that can't be written (its temporary file open elsewhere) reports why.
+			string vTemp = Path.GetTempPath() + "Documento.tmp";
+			using (new FileStream(vTemp, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
+			using (Messaggi vMsg = new Messaggi())
+			{
+				vProva.Click(18);
+				Assert.Contains("Documento.tmp", vMsg.Testi.First());
+			}
+			File.Delete(vTemp);
+			Assert.Equal(WdCursorType.wdCursorNormal, vProva.App.System.Cursor);
 
 			vProva.Click(18);
 
