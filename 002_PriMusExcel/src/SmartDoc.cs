@@ -1725,11 +1725,12 @@ namespace PriMusExcel {
 						this.DeactiveHideToolBox();
 						Form wrkForm = new Form();
 						if(System.IO.File.Exists("C:\\CYVELIA\\PriMus-DCF\\PriMus-DCF.CHM")) {
+							// wrkForm owns the help window, so it is kept while the help is open.
 							System.Windows.Forms.Help.ShowHelp(wrkForm,"C:\\CYVELIA\\PriMus-DCF\\PriMus-DCF.CHM");
 						} else {
 							MessageBox.Show("ATTENZIONE:\n Non riesco ad aprire l'Help.","ERRORE",MessageBoxButtons.OK ,MessageBoxIcon.Error);
+							wrkForm.Dispose();
 						}
-						wrkForm.Dispose();
 						break;
 					case 22: //mostra Editor PriMus
 						this.ShowEditorPriMusDCF();

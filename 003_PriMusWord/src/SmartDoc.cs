@@ -2065,14 +2065,14 @@ namespace PriMusWord
 
                     if (File.Exists(@"C:\CYVELIA\PriMus-DCF\PriMus-DCF.CHM"))
                     {
+                        // HelpForm owns the help window, so it is kept while the help is open.
                         System.Windows.Forms.Help.ShowHelp(HelpForm, @"C:\CYVELIA\PriMus-DCF\PriMus-DCF.CHM");
                     }
                     else
                     {
                         MessageBox.Show("ATTENZIONE:\n Non riesco ad aprire l'Help.", "ERRORE", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                        HelpForm.Dispose();
                     }
-
-                    HelpForm.Dispose();
 
                     break;
                 case ControlInfoEditor:
