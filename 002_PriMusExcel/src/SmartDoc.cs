@@ -1029,12 +1029,14 @@ namespace PriMusExcel {
 					wrkRet = fd.Show();
 					objApp.DisplayAlerts = false;
 					// Choosing filter 3 or higher, other than 6, gives a format that cannot keep
-					// the XML parts, so the user is warned.
-					if(FTableObj!=null && FTableObj.ContainsKey(WorkB) && fd.FilterIndex > 2 && fd.FilterIndex != 6) {
+					// the XML parts, so the user is warned. A cancelled dialog saves nothing.
+					if(wrkRet==-1 && FTableObj!=null && FTableObj.ContainsKey(WorkB) && fd.FilterIndex > 2 && fd.FilterIndex != 6) {
 						MessageBox.Show("ATTENZIONE:\n Le funzionalità di PriMus-DCF for Excel, non saranno disponibili per il formato selezionato.",
 							"PriMus-DCF Excel",MessageBoxButtons.OK ,MessageBoxIcon.Information);
 					}
-					fd.Execute();
+					if(wrkRet==-1) {
+						fd.Execute();
+					}
 					objApp.DisplayAlerts = true;
 					// Show returns 0 when the dialog is cancelled.
 					if(wrkRet==0) {

@@ -945,11 +945,11 @@ namespace PriMusWord
                     r = fd.Show();
 
 
-                    if (FTableObj != null && FTableObj.ContainsKey(aDoc))
+                    if (r == -1 && FTableObj != null && FTableObj.ContainsKey(aDoc))
                     {
                         // Filter entries 1, 2 and 6 are the ones the warning is not shown for. Any
                         // other index makes the user hear that the add-in features will not be
-                        // available in the chosen format.
+                        // available in the chosen format. A cancelled dialog saves nothing.
                         if (fd.FilterIndex > 2 && fd.FilterIndex != 6)
                         {
                             MessageBox.Show("ATTENZIONE:\n Le funzionalità di PriMus-DCF for Word, non saranno disponibili per il formato selezionato.", "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -959,7 +959,10 @@ namespace PriMusWord
 
                     try
                     {
-                        fd.Execute();
+                        if (r == -1)
+                        {
+                            fd.Execute();
+                        }
                     }
                     catch (System.Exception e)
                     {
@@ -1950,14 +1953,17 @@ namespace PriMusWord
                     rn = fsbt.Show();
 
 
-                    if (fsbt.FilterIndex > 2 && fsbt.FilterIndex != 6)
+                    if (rn == -1 && fsbt.FilterIndex > 2 && fsbt.FilterIndex != 6)
                     {
                         MessageBox.Show("ATTENZIONE:\n Le funzionalità di PriMus-DCF for Word, non saranno disponibili per il formato selezionato.", "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     }
 
                     try
                     {
-                        fsbt.Execute();
+                        if (rn == -1)
+                        {
+                            fsbt.Execute();
+                        }
                     }
                     catch (System.Exception e)
                     {

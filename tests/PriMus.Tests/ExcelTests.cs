@@ -147,6 +147,13 @@ namespace PriMus.Tests
 			Aiuti.Carica(vEditor, Aiuti.Dcf(1, 400));
 			string vHex = vEditor.HexData;
 			string vFile = Aiuti.Temp("Salvato.xls");
+			// A cancelled save-as dialog saves nothing and warns of no format.
+			vProva.App.get_FileDialog(MsoFileDialogType.msoFileDialogSaveAs).Preimposta(null, 3);
+			using (Messaggi vMsg = new Messaggi())
+			{
+				vProva.Click(6);
+				Assert.Empty(vMsg.Testi);
+			}
 			vProva.App.get_FileDialog(MsoFileDialogType.msoFileDialogSaveAs).Preimposta(vFile, 1);
 
 			vProva.Click(6);
