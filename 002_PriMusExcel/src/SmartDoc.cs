@@ -154,9 +154,8 @@ namespace PriMusExcel {
 				if(FActivePriMusDoc.SheetComputo.Shapes!=null) {
 					try {
 						// Pictures(1) is always deleted because the collection shifts down after
-						// each delete. Count is read again on every pass while it shrinks, so the
-						// loop may stop early; the catch covers index errors.
-						for(int i=0;i< FActivePriMusDoc.SheetComputo.Shapes.Count;i++) {
+						// each delete, once for each shape counted before the first delete.
+						for(int i=FActivePriMusDoc.SheetComputo.Shapes.Count;i>0;i--) {
 							((Excel.Picture)FActivePriMusDoc.SheetComputo.Pictures(1)).Delete();
 						}
 					}catch{}
@@ -246,7 +245,7 @@ namespace PriMusExcel {
 				ListRef1.DataBodyRange.Rows.AutoFit();
 				if(FActivePriMusDoc.SheetComputo.Shapes!=null) {
 					try {
-						for(int i=0;i< FActivePriMusDoc.SheetElencoP.Shapes.Count;i++) {
+						for(int i=FActivePriMusDoc.SheetElencoP.Shapes.Count;i>0;i--) {
 							((Excel.Picture)FActivePriMusDoc.SheetElencoP.Pictures(1)).Delete();
 						}
 					}catch{}
@@ -613,7 +612,7 @@ namespace PriMusExcel {
 							wrTMPTable.DataBodyRange.Rows.AutoFit();
 							if(wrTMPSheetW.Shapes!=null) {
 								try {
-									for(int i=0;i< wrTMPSheetW.Shapes.Count;i++) {
+									for(int i=wrTMPSheetW.Shapes.Count;i>0;i--) {
 										((Excel.Picture)wrTMPSheetW.Pictures(1)).Delete();
 									}
 								}catch{}
@@ -680,7 +679,7 @@ namespace PriMusExcel {
 							IncProgressBar();
 							if(wrTMPSheetW.Shapes!=null) {
 								try {
-									for(int i=0;i< wrTMPSheetW.Shapes.Count;i++) {
+									for(int i=wrTMPSheetW.Shapes.Count;i>0;i--) {
 										((Excel.Picture)wrTMPSheetW.Pictures(1)).Delete();
 									}
 								}catch{}
