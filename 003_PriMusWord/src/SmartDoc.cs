@@ -3,6 +3,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Office.Core;
@@ -228,12 +229,13 @@ namespace PriMusWord
             string s1 = "", s2 = "", s3 = "", s4 = "", s5 = "", s6 = "";
 
             // DoChange is cleared while cells are rewritten. It is set back after the loop even if
-            // a cell write throws, because the catch below swallows the error.
+            // a cell write throws, because the catch in the loop swallows the error and the next
+            // row is written.
             DoChange = false;
 
-            try
+            for (int i = 0; i < LsCount; i++)
             {
-                for (int i = 0; i < LsCount; i++)
+                try
                 {
                     idRow = (int)FActivePriMusDoc.IEditorX.OfficeGetEPIDRowChangeValue(i);
                     FActivePriMusDoc.IEditorX.OfficeGetEPRowValuesFromID(idRow, ref s1, ref s2, ref s3, ref s4, ref s5, ref s6, false);
@@ -251,8 +253,8 @@ namespace PriMusWord
                     FActivePriMusDoc.Doc.Tables[1].Cell(Row, 6).Range.Text = s6;
 
                 }
+                catch (System.Exception) { }
             }
-            catch (System.Exception) { }
             // The changed-row list is re-initialised whether or not every row was written, so rows
             // that failed are not retried on the next update.
             FActivePriMusDoc.InitListRowEP();
@@ -266,9 +268,9 @@ namespace PriMusWord
 
             DoChange = false;
 
-            try
+            for (int i = 0; i < LsCount; i++)
             {
-                for (int i = 0; i < LsCount; i++)
+                try
                 {
                     idRow = (int)FActivePriMusDoc.IEditorX.OfficeGetVCIDRowChangeValue(i);
                     FActivePriMusDoc.IEditorX.OfficeGetVCRowValuesFromID(idRow, ref s1, ref s2, ref s3, ref s4, ref s5, ref s6, ref s7, ref s8, false);
@@ -287,8 +289,8 @@ namespace PriMusWord
                     FActivePriMusDoc.Doc.Tables[1].Cell(Row, NUMCOLONNEVC).Range.Text = s8;
 
                 }
+                catch (System.Exception) { }
             }
-            catch (System.Exception) { }
             FActivePriMusDoc.InitListRowVC();
             DoChange = true;
         }
@@ -489,9 +491,9 @@ namespace PriMusWord
                 }
                 lFile = Path.GetTempPath() + "PriMusWord.tmp";
 
-                // OpenOrCreate reuses PriMusWord.tmp in the temp folder, so every call writes to
-                // the same file.
-                fs = File.Open(lFile, FileMode.OpenOrCreate);
+                // Create reuses PriMusWord.tmp in the temp folder, truncated, so every call writes
+                // to the same file.
+                fs = File.Open(lFile, FileMode.Create);
                 long strmLength = strm.Length;
                 btar = new byte[strmLength];
                 strm.Read(btar, 0, (int)strmLength);
@@ -535,7 +537,8 @@ namespace PriMusWord
 
         private void DeleteAllDocFields()
         {
-            foreach (Field DocField in FActivePriMusDoc.Doc.XMLNodes[1].Range.Fields)
+            // A copy of the list is walked, since deleting from Word's own list skips fields.
+            foreach (Field DocField in FActivePriMusDoc.Doc.XMLNodes[1].Range.Fields.Cast<Field>().ToList())
             {
                 if (DocField != null)
                 {
@@ -1100,7 +1103,10 @@ namespace PriMusWord
             {
                 // The RTF file is deleted and the progress dialog is closed even if building the
                 // document fails.
-                File.Delete(s);
+                if (s != "")
+                {
+                    File.Delete(s);
+                }
                 IncProgressBar();
                 if (DlgMessaggi != null)
                 {
@@ -1297,7 +1303,7 @@ namespace PriMusWord
 
                 FilePath = Path.GetTempPath() + FILE_TMP_STAMPA;
 
-                fs = File.Open(FilePath, FileMode.OpenOrCreate);
+                fs = File.Open(FilePath, FileMode.Create);
                 long strmLength = strm.Length;
                 btar = new byte[strmLength];
                 strm.Read(btar, 0, (int)strmLength);
@@ -2268,9 +2274,9 @@ namespace PriMusWord
                 IEnumerator enumerator = null;
 
                 Microsoft.Office.Core.CommandBarControl thisCtrl = null;
-                // Bars from 1 up to Count minus 1 are visited. Only controls on visible bars whose
+                // Bars from 1 up to Count are visited. Only controls on visible bars whose
                 // state differs from aEnable are changed.
-                for (int j = 1; j < count; j++)
+                for (int j = 1; j <= count; j++)
                 {
                     enumerator = objApp.CommandBars[j].Controls.GetEnumerator();
                     while (enumerator.MoveNext())
