@@ -304,7 +304,7 @@ namespace PriMusExcel
 			for (int Row = 0;Row < vNumCell ; Row++)
 				FHexData += ((Range)FSheetDati.Cells[Row + 1, 1]).Value2;
 			
-			if (FHexData != "")
+			if (!String.IsNullOrEmpty(FHexData))
                 FIEditorX.HexData = FHexData;
 		}
 		

@@ -292,7 +292,7 @@ namespace PriMusExcel {
 		}
 		/// <summary>
 		/// LsCount is the number of changed rows the editor reports. Each one is written into
-		/// columns 3 to 10 of the measurements table. Any error ends the loop silently, but the row
+		/// columns 3 to 10 of the measurements table. An error skips its row silently, and the row
 		/// map is always rebuilt afterwards.
 		/// </summary>
 		private void UpdateTableVC(int LsCount) {
@@ -311,17 +311,20 @@ namespace PriMusExcel {
 			try {
 				ListRef1 = FActivePriMusDoc.SheetComputo.ListObjects[1];
 				for(int i=0;i<LsCount;i++) {
-					ID_RowTable=this.FActivePriMusDoc.IEditorX.OfficeGetVCIDRowChangeValue(i);
-					this.FActivePriMusDoc.IEditorX.OfficeGetVCRowValuesFromID(ID_RowTable,ref wrVC_Tar,ref wrVC_Des,ref wrVC_ParUg,ref wrVC_Lung,ref wrVC_larg,ref wrVC_HPeso,ref wrVC_Qta,ref wrVC_Prz,true);
-					ID_RowArray = Array.IndexOf(FActivePriMusDoc.ListRowVC,ID_RowTable)+1;
-					((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,3]).Value2 = wrVC_Tar;
-					((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,4]).Value2 = wrVC_Des;
-					((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,5]).Value2 = wrVC_ParUg;
-					((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,6]).Value2 = wrVC_Lung;
-					((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,7]).Value2 = wrVC_larg;
-					((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,8]).Value2 = wrVC_HPeso;
-					((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,9]).Value2 = wrVC_Qta;
-					((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,10]).Value2 = wrVC_Prz;
+					try {
+						ID_RowTable=this.FActivePriMusDoc.IEditorX.OfficeGetVCIDRowChangeValue(i);
+						this.FActivePriMusDoc.IEditorX.OfficeGetVCRowValuesFromID(ID_RowTable,ref wrVC_Tar,ref wrVC_Des,ref wrVC_ParUg,ref wrVC_Lung,ref wrVC_larg,ref wrVC_HPeso,ref wrVC_Qta,ref wrVC_Prz,true);
+						ID_RowArray = Array.IndexOf(FActivePriMusDoc.ListRowVC,ID_RowTable)+1;
+						((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,3]).Value2 = wrVC_Tar;
+						((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,4]).Value2 = wrVC_Des;
+						((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,5]).Value2 = wrVC_ParUg;
+						((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,6]).Value2 = wrVC_Lung;
+						((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,7]).Value2 = wrVC_larg;
+						((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,8]).Value2 = wrVC_HPeso;
+						((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,9]).Value2 = wrVC_Qta;
+						((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,10]).Value2 = wrVC_Prz;
+					}catch{
+					}
 				}
 			}catch{
 			}
@@ -347,13 +350,16 @@ namespace PriMusExcel {
 			try {
 				ListRef1 = FActivePriMusDoc.SheetElencoP.ListObjects[1];
 				for(int i=0;i<LsCount;i++) {
-					ID_RowTable=this.FActivePriMusDoc.IEditorX.OfficeGetEPIDRowChangeValue(i);
-					this.FActivePriMusDoc.IEditorX.OfficeGetEPRowValuesFromID(ID_RowTable,ref wrEP_Cod,ref wrEP_UM,ref wrEP_DesBreve,ref wrEP_TarBat,ref wrEP_EP_DataTar,ref wrEP_AC_DataTar,true);
-					ID_RowArray = Array.IndexOf(FActivePriMusDoc.ListRowEP,ID_RowTable)+1;
-					((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,1]).Value2 = wrEP_Cod;
-					((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,2]).Value2 = wrEP_UM;
-					((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,3]).Value2 = wrEP_DesBreve;
-					((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,4]).Value2 = wrEP_TarBat;
+					try {
+						ID_RowTable=this.FActivePriMusDoc.IEditorX.OfficeGetEPIDRowChangeValue(i);
+						this.FActivePriMusDoc.IEditorX.OfficeGetEPRowValuesFromID(ID_RowTable,ref wrEP_Cod,ref wrEP_UM,ref wrEP_DesBreve,ref wrEP_TarBat,ref wrEP_EP_DataTar,ref wrEP_AC_DataTar,true);
+						ID_RowArray = Array.IndexOf(FActivePriMusDoc.ListRowEP,ID_RowTable)+1;
+						((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,1]).Value2 = wrEP_Cod;
+						((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,2]).Value2 = wrEP_UM;
+						((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,3]).Value2 = wrEP_DesBreve;
+						((Excel.Range)ListRef1.ListRows[ID_RowArray].Range.Cells[1,4]).Value2 = wrEP_TarBat;
+					}catch{
+					}
 				}
 			}catch{
 			}
@@ -571,8 +577,8 @@ namespace PriMusExcel {
 					break;
 			}
 			IncProgressBar();
-			// An empty XML, for example from views above vListino, skips the export entirely. In
-			// that case the progress dialog opened above is left open.
+			// An empty XML, for example from views above vListino, skips the export entirely and
+			// only closes the progress dialog opened above.
 			if(wrkXml != "") {
 				//disattiva la parte PriMus-DCF
 				if(FActivePriMusDoc != null) {
@@ -664,9 +670,8 @@ namespace PriMusExcel {
 							wrOldH = objApp.ActiveWindow.Height;
 							IncProgressBar();
 							// The window is moved off-screen by its own size while rows are
-							// rebuilt, which hides the redraws. It is put back afterwards at 10,10
-							// with the old size minus 20. The old state and position are saved but
-							// not restored.
+							// rebuilt, which hides the redraws. It is put back afterwards with its
+							// old position, size and state.
 							objApp.ActiveWindow.WindowState = Excel.XlWindowState.xlNormal ;
 							objApp.ActiveWindow.Top = -objApp.ActiveWindow.Height;
 							objApp.ActiveWindow.Left = -objApp.ActiveWindow.Width;
@@ -743,17 +748,20 @@ namespace PriMusExcel {
 							}
 							IncProgressBar();
 							objApp.ActiveWindow.WindowState = Excel.XlWindowState.xlNormal ;
-							objApp.ActiveWindow.Top = 10;
-							objApp.ActiveWindow.Left = 10;
-							objApp.ActiveWindow.Width = wrOldW-20;
-							objApp.ActiveWindow.Height = wrOldH-20;
+							objApp.ActiveWindow.Top = wrOldT;
+							objApp.ActiveWindow.Left = wrOldL;
+							objApp.ActiveWindow.Width = wrOldW;
+							objApp.ActiveWindow.Height = wrOldH;
+							objApp.ActiveWindow.WindowState = (Excel.XlWindowState)wrOldS;
 							IncProgressBar();
 							break;
 					} //switch
 				} catch (Exception ex) {
 					MessageBox.Show(ex.Message,"PriMus-DCF Excel",MessageBoxButtons.OK ,MessageBoxIcon.Error);
 				} finally {
-					System.IO.File.Delete(wrkTA);
+					if(wrkTA != "") {
+						System.IO.File.Delete(wrkTA);
+					}
 					IncProgressBar();
 					if(wrkDOC.VistaAttiva == (int)PriMusExcelDoc.tpViste.vGeneral) {
 						System.IO.File.Delete(wrkXml);
@@ -767,6 +775,9 @@ namespace PriMusExcel {
 					}
 					objApp.Cursor = Excel.XlMousePointer.xlDefault;
 				}
+			} else if(this.DlgMessaggi != null) {
+				this.DlgMessaggi.Close();
+				this.DlgMessaggi = null;
 			}
 		}
 
@@ -813,9 +824,9 @@ namespace PriMusExcel {
 					}
 				}
 				WrkFile = System.IO.Path.GetTempPath() + FILE_TMP;
-				// OpenOrCreate does not truncate, so a leftover longer file would keep its tail.
+				// Create truncates a leftover file, so no old tail stays after the template.
 				// Both template methods write to the same temp path, Documento.tmp.
-				WrkTabF = System.IO.File.Open(WrkFile,System.IO.FileMode.OpenOrCreate);
+				WrkTabF = System.IO.File.Open(WrkFile,System.IO.FileMode.Create);
 				long tabLen = WrkTabStrF.Length;
 				bu = new byte[tabLen];
 				WrkTabStrF.Read(bu,0,(int)tabLen);
@@ -855,7 +866,7 @@ namespace PriMusExcel {
 					WrkTabStrF = WrkAss.GetManifestResourceStream("PriMusExcel.Misurazioni.xls");
 				}
 				WrkFile = System.IO.Path.GetTempPath() + FILE_TMP_STAMPA;
-				WrkTabF = System.IO.File.Open(WrkFile,System.IO.FileMode.OpenOrCreate);
+				WrkTabF = System.IO.File.Open(WrkFile,System.IO.FileMode.Create);
 				long tabLen = WrkTabStrF.Length;
 				bu = new byte[tabLen];
 				WrkTabStrF.Read(bu,0,(int)tabLen);
@@ -1078,7 +1089,7 @@ namespace PriMusExcel {
 		}
 		/// <summary>
 		/// Matches by file name only, so two open workbooks with the same name in different folders
-		/// both match. Add throws if the same name is found twice.
+		/// both match. A name found twice keeps its last workbook.
 		/// </summary>
 		private void FindWorkBookInFTable(string aNomeWorkBook) {
 			IEnumerator wrE = FTableObj.Keys.GetEnumerator();
@@ -1086,7 +1097,7 @@ namespace PriMusExcel {
 			while(wrE.MoveNext()) { //su documento aperto
 				string wrkNomeWB = ((Excel.Workbook)(Excel.Workbook)wrE.Current).Name;
 				if(aNomeWorkBook.Equals(wrkNomeWB)) {
-					TableWorkBookOpen.Add(wrkNomeWB,(Excel.Workbook)wrE.Current);
+					TableWorkBookOpen[wrkNomeWB] = (Excel.Workbook)wrE.Current;
 				}
 			}
 		}
