@@ -1040,11 +1040,11 @@ namespace PriMusExcel {
 					objApp.DisplayAlerts = false;
 					// Choosing filter 3 or higher, other than 6, gives a format that cannot keep
 					// the XML parts, so the user is warned. A cancelled dialog saves nothing.
-					if(wrkRet==-1 && FTableObj!=null && FTableObj.ContainsKey(WorkB) && fd.FilterIndex > 2 && fd.FilterIndex != 6) {
-						MessageBox.Show("ATTENZIONE:\n Le funzionalità di PriMus-DCF for Excel, non saranno disponibili per il formato selezionato.",
-							"PriMus-DCF Excel",MessageBoxButtons.OK ,MessageBoxIcon.Information);
-					}
 					if(wrkRet==-1) {
+						if(FTableObj!=null && FTableObj.ContainsKey(WorkB) && fd.FilterIndex > 2 && fd.FilterIndex != 6) {
+							MessageBox.Show("ATTENZIONE:\n Le funzionalità di PriMus-DCF for Excel, non saranno disponibili per il formato selezionato.",
+								"PriMus-DCF Excel",MessageBoxButtons.OK ,MessageBoxIcon.Information);
+						}
 						fd.Execute();
 					}
 					objApp.DisplayAlerts = true;
