@@ -81,7 +81,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J01_ApreIlDocumentoEPassaIDatiAllEditor()
+		public void ApreIlDocumentoEPassaIDatiAllEditor()
 		{
 			string vHex;
 			string vFile = FileConDati(Aiuti.Dcf(1, 900), out vHex);
@@ -105,7 +105,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J02_NuovoListinoENuovoComputoDaiModelli()
+		public void NuovoListinoENuovoComputoDaiModelli()
 		{
 			ExcelProva vProva = new ExcelProva();
 			vProva.Nuovo("Computo");
@@ -124,7 +124,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J03_ApreIlFileScelto()
+		public void ApreIlFileScelto()
 		{
 			string vHex;
 			string vFile = FileConDati(Aiuti.Dcf(1, 3), out vHex);
@@ -139,7 +139,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J04_SalvaIDatiDellEditorNelleCelleERiaprendoLiRitrova()
+		public void SalvaIDatiDellEditorNelleCelleERiaprendoLiRitrova()
 		{
 			ExcelProva vProva = new ExcelProva();
 			Workbook vWb = vProva.Nuovo("Computo");
@@ -178,7 +178,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J05_SalvaConNomeEAvvisaPerIFormatiSenzaAggiunta()
+		public void SalvaConNomeEAvvisaPerIFormatiSenzaAggiunta()
 		{
 			ExcelProva vProva = new ExcelProva();
 			Workbook vWb = vProva.Nuovo("Listino");
@@ -196,7 +196,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J06_ChiusuraVetoSiNoAnnulla()
+		public void ChiusuraVetoSiNoAnnulla()
 		{
 			ExcelProva vProva = new ExcelProva();
 			Workbook vWb = vProva.Nuovo("Computo");
@@ -250,7 +250,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J07_FileDCFApreImportaEsportaEImportaDaIndirizzo()
+		public void FileDCFApreImportaEsportaEImportaDaIndirizzo()
 		{
 			ExcelProva vProva = new ExcelProva();
 			Workbook vWb = vProva.Nuovo("Computo");
@@ -285,7 +285,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J08_LaVistaDellEditorSegueLaComboELaComboLEditor()
+		public void LaVistaDellEditorSegueLaComboELaComboLEditor()
 		{
 			ExcelProva vProva = new ExcelProva();
 			Workbook vWb = vProva.Nuovo("Computo");
@@ -302,7 +302,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J09_LaVistaAttivaInUnNuovoDocumentoWord()
+		public void LaVistaAttivaInUnNuovoDocumentoWord()
 		{
 			ExcelProva vProva = new ExcelProva();
 			Workbook vWb = vProva.Nuovo("Computo");
@@ -320,7 +320,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J10_LaVistaAttivaInUnaNuovaCartellaDalModelloDiStampa()
+		public void LaVistaAttivaInUnaNuovaCartellaDalModelloDiStampa()
 		{
 			ExcelProva vProva = new ExcelProva();
 			Workbook vWb = vProva.Nuovo("Computo");
@@ -345,7 +345,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J11_InformazioniTolgonoLEditorETornaLoRimostra()
+		public void InformazioniTolgonoLEditorETornaLoRimostra()
 		{
 			ExcelProva vProva = new ExcelProva();
 			Workbook vWb = vProva.Nuovo("Computo");
@@ -361,7 +361,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J12_HelpMancanteDaIlMessaggio()
+		public void HelpMancanteDaIlMessaggio()
 		{
 			ExcelProva vProva = new ExcelProva();
 			vProva.Nuovo("Computo");
@@ -373,7 +373,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J13_CambioCartellaESchemaScollegato()
+		public void CambioCartellaESchemaScollegato()
 		{
 			ExcelProva vProva = new ExcelProva();
 			Workbook vWb = vProva.Nuovo("Computo");

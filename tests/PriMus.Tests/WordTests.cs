@@ -64,7 +64,7 @@ namespace PriMus.Tests
 	public class WordTests
 	{
 		[Fact]
-		public void J01_ApreIlDocumentoEPassaIDatiAllEditor()
+		public void ApreIlDocumentoEPassaIDatiAllEditor()
 		{
 			WordProva vPrima = new WordProva();
 			Document vDoc = vPrima.Nuovo("Computo");
@@ -92,7 +92,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J02_NuovoListinoENuovoComputoDaiModelli()
+		public void NuovoListinoENuovoComputoDaiModelli()
 		{
 			WordProva vProva = new WordProva();
 			vProva.Nuovo("Computo");
@@ -111,7 +111,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J03_ApreIlFileScelto()
+		public void ApreIlFileScelto()
 		{
 			WordProva vPrima = new WordProva();
 			Document vSalvato = vPrima.Nuovo("Listino");
@@ -128,7 +128,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J04_SalvaIDatiNelleVariabiliERiaprendoLiRitrova()
+		public void SalvaIDatiNelleVariabiliERiaprendoLiRitrova()
 		{
 			WordProva vProva = new WordProva();
 			Document vDoc = vProva.Nuovo("Computo");
@@ -172,7 +172,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J05_SalvaConNomeEAvvisaPerIFormatiSenzaAggiunta()
+		public void SalvaConNomeEAvvisaPerIFormatiSenzaAggiunta()
 		{
 			WordProva vProva = new WordProva();
 			Document vDoc = vProva.Nuovo("Listino");
@@ -196,7 +196,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J06_ChiusuraVetoSiNoAnnulla()
+		public void ChiusuraVetoSiNoAnnulla()
 		{
 			WordProva vProva = new WordProva();
 			Document vDoc = vProva.Nuovo("Computo");
@@ -261,7 +261,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J07_FileDCFApreImportaEsportaEImportaDaIndirizzo()
+		public void FileDCFApreImportaEsportaEImportaDaIndirizzo()
 		{
 			WordProva vProva = new WordProva();
 			Document vDoc = vProva.Nuovo("Computo");
@@ -294,7 +294,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J08_LaVistaDellEditorSegueLaComboELaComboLEditor()
+		public void LaVistaDellEditorSegueLaComboELaComboLEditor()
 		{
 			WordProva vProva = new WordProva();
 			Document vDoc = vProva.Nuovo("Computo");
@@ -311,7 +311,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J09_LaVistaAttivaInUnNuovoDocumentoWord()
+		public void LaVistaAttivaInUnNuovoDocumentoWord()
 		{
 			WordProva vProva = new WordProva();
 			Document vDoc = vProva.Nuovo("Computo");
@@ -328,7 +328,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J10_LaVistaAttivaInUnaNuovaCartellaExcel()
+		public void LaVistaAttivaInUnaNuovaCartellaExcel()
 		{
 			WordProva vProva = new WordProva();
 			Document vDoc = vProva.Nuovo("Computo");
@@ -360,7 +360,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J11_InformazioniTolgonoLEditorETornaLoRimostra()
+		public void InformazioniTolgonoLEditorETornaLoRimostra()
 		{
 			WordProva vProva = new WordProva();
 			Document vDoc = vProva.Nuovo("Computo");
@@ -376,7 +376,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J12_HelpMancanteDaIlMessaggio()
+		public void HelpMancanteDaIlMessaggio()
 		{
 			WordProva vProva = new WordProva();
 			vProva.Nuovo("Computo");
@@ -388,7 +388,7 @@ namespace PriMus.Tests
 		}
 
 		[Fact]
-		public void J13_CambioDocumentoESchemaScollegato()
+		public void CambioDocumentoESchemaScollegato()
 		{
 			WordProva vProva = new WordProva();
 			Document vPrimo = vProva.Nuovo("Computo");
