@@ -255,7 +255,7 @@ namespace PriMusExcel
 
             FIMainX = MainX;
 
-            FIEditorX = FIMainX.OfficeNuovoEditor(1, false);
+            FIEditorX = FIMainX.OfficeNuovoEditor(Constant.TP_DOC_MISURAZ, false);
 			InitUOfficeInj();
 
 			if (FSheetComputo != null)
@@ -328,7 +328,7 @@ namespace PriMusExcel
 				FCellNumData.Value2 = Convert .ToString (vNumCell);
 				// Views above the price list, such as the print view, are stored as the price list
 				// view.
-				FCellVista.Value2 = Convert.ToString(Math.Min(2, FVista));
+				FCellVista.Value2 = Convert.ToString(Math.Min(Constant.TP_VISTA_LISTINO, FVista));
 				
 				SaveHexData(vNumCell);
                 // Salva is called again after the data is written to the sheet, and its result

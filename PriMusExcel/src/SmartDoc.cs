@@ -816,10 +816,10 @@ namespace PriMusExcel {
 
 			try {
 				objApp.Cursor = Excel.XlMousePointer.xlWait;
-				if(aTpDoc==0) {
+				if(aTpDoc==Constant.TP_DOC_LISTINO) {
 					WrkTabStrF = WrkAss.GetManifestResourceStream("PriMusExcel.PriMus-DCF for Excel (Listino).xls");
 				}else{
-					if(aTpDoc==1) {
+					if(aTpDoc==Constant.TP_DOC_MISURAZ) {
 						WrkTabStrF = WrkAss.GetManifestResourceStream("PriMusExcel.PriMus-DCF for Excel (Computo).xls");
 					}
 				}
@@ -1130,7 +1130,7 @@ namespace PriMusExcel {
 		/// <summary>
 		/// Runs every second while the editor is shown. It copies the editor's active view into the
 		/// document, and RefreshPane rebuilds the task pane so the view combo matches it. A
-		/// minimised Excel window (-4140) hides the editor toolbox.
+		/// minimised Excel window hides the editor toolbox.
 		/// </summary>
 		private void TimerVista_Tick(System.Object sender, System.EventArgs e) {
 			try {
@@ -1141,7 +1141,7 @@ namespace PriMusExcel {
 				}
 				//synch stato Excel
 				//maximized=-4137,  minimized=-4140,   normal=-4143
-				if((int)((Excel.Application)objApp.Application).WindowState == -4140) {
+				if(objApp.Application.WindowState == Excel.XlWindowState.xlMinimized) {
 					this.DeactiveHideToolBox();
 				}
 			} catch {
@@ -1519,7 +1519,7 @@ namespace PriMusExcel {
 			    switch(ControlID) {
 					case 15:
 						wrkVista = FActivePriMusDoc.VistaAttiva;
-						if(FActivePriMusDoc.IEditorX.TipoDoc==0) {
+						if(FActivePriMusDoc.IEditorX.TipoDoc==Constant.TP_DOC_LISTINO) {
 							Count = 2;
 							// The list is one-based: view N goes in slot N+1. For a price list
 							// (TipoDoc 0) there are only two entries, so "Prezzi" is written to
@@ -1527,7 +1527,7 @@ namespace PriMusExcel {
 							// wrkVista=1.
 							List.SetValue("Dati generali",(int)PriMusExcelDoc.tpViste.vGeneral+1);
 							List.SetValue("Prezzi",2);
-							if(wrkVista == 2) {
+							if(wrkVista == (int)PriMusExcelDoc.tpViste.vListino) {
 								wrkVista=1;
 							}
 						} else {
@@ -1539,10 +1539,10 @@ namespace PriMusExcel {
 						// View 3 has no fixed entry, so "Stampa" is added after the others. It
 						// lands in slot 3 for a price list and slot 4 for an estimate, and the
 						// selected index is moved to match.
-						if(wrkVista == 3) {
+						if(wrkVista == (int)PriMusExcelDoc.tpViste.vNote) {
 							Count=Count+1;
 							List.SetValue("Stampa",Count);
-							if(FActivePriMusDoc.IEditorX.TipoDoc==0 && wrkVista==3) {
+							if(FActivePriMusDoc.IEditorX.TipoDoc==Constant.TP_DOC_LISTINO && wrkVista==(int)PriMusExcelDoc.tpViste.vNote) {
 								wrkVista=2;
 							}
 						}
@@ -1580,13 +1580,13 @@ namespace PriMusExcel {
 						InitProgressBar("Apertura documento in corso...");
 						this.DeactiveHideToolBox();
 						ShowEditorPriMusDCF();
-						NuovoDocumento(0);
+						NuovoDocumento(Constant.TP_DOC_LISTINO);
 						break;
 					case 4: //nuovo computo
 						InitProgressBar("Apertura documento in corso...");
 						this.DeactiveHideToolBox();
 						ShowEditorPriMusDCF();
-						NuovoDocumento(1);
+						NuovoDocumento(Constant.TP_DOC_MISURAZ);
 						break;
 					case 5: //apri
 						this.DeactiveHideToolBox();
@@ -1662,7 +1662,7 @@ namespace PriMusExcel {
 						if(WrkIdx != FActivePriMusDoc.IEditorX.TipoDoc) {
 							FActivePriMusDoc.WrBk.SmartDocument.RefreshPane();
 						}
-						if(FActivePriMusDoc.IEditorX.TipoDoc == 0 && FActivePriMusDoc.VistaAttiva == (int)PriMusExcelDoc.tpViste.vComputo) {
+						if(FActivePriMusDoc.IEditorX.TipoDoc == Constant.TP_DOC_LISTINO && FActivePriMusDoc.VistaAttiva == (int)PriMusExcelDoc.tpViste.vComputo) {
 							FActivePriMusDoc.VistaAttiva = (int)PriMusExcelDoc.tpViste.vListino;
 						}
 						FActivePriMusDoc.IEditorX.OfficeEnableAppl(false);
@@ -1693,7 +1693,7 @@ namespace PriMusExcel {
 						if(WrkIdx != FActivePriMusDoc.IEditorX.TipoDoc) {
 							FActivePriMusDoc.WrBk.SmartDocument.RefreshPane();
 						}
-						if(FActivePriMusDoc.IEditorX.TipoDoc == 0 && FActivePriMusDoc.VistaAttiva == (int)PriMusExcelDoc.tpViste.vComputo) {
+						if(FActivePriMusDoc.IEditorX.TipoDoc == Constant.TP_DOC_LISTINO && FActivePriMusDoc.VistaAttiva == (int)PriMusExcelDoc.tpViste.vComputo) {
 							FActivePriMusDoc.VistaAttiva = (int)PriMusExcelDoc.tpViste.vListino;
 						}
 						FActivePriMusDoc.IEditorX.OfficeEnableAppl(false);
@@ -1765,7 +1765,7 @@ namespace PriMusExcel {
 						wrkVistaSgl = FActivePriMusDoc.VistaAttiva == (int)PriMusExcelDoc.tpViste.vNote;
 						//aggiorna
 						FActivePriMusDoc.VistaAttiva = Selected - 1;
-						if(FActivePriMusDoc.IEditorX.TipoDoc==0 && Selected == 2) {
+						if(FActivePriMusDoc.IEditorX.TipoDoc==Constant.TP_DOC_LISTINO && Selected == 2) {
 							FActivePriMusDoc.VistaAttiva = Selected;
 						}
 						// The editor's view is set only when it differs, so the timer tick that

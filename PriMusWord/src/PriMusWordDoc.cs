@@ -33,8 +33,8 @@ namespace PriMusWord
         private int[] FListRowVC = null;
         private int[] FListRowEP = null;
 
-        private Int32 FVista = 1;
-        private Int32 FOldVista = 1;
+        private Int32 FVista = Constant.TP_VISTA_MISURAZ;
+        private Int32 FOldVista = Constant.TP_VISTA_MISURAZ;
 
         public bool IsFirstShow = true;
         public bool IsInizializeAllocate = false;
@@ -261,7 +261,7 @@ namespace PriMusWord
         {
             FDoc = aDoc;
             FIMainX = MainX;
-            FIEditorX = FIMainX.OfficeNuovoEditor(Constant.APP_WORD, false);
+            FIEditorX = FIMainX.OfficeNuovoEditor(Constant.TP_DOC_MISURAZ, false);
             InitUOfficeInj();
             InitVarNumData();
             LoadHexData();
@@ -336,7 +336,7 @@ namespace PriMusWord
                         isOk = true;
                     }
                 }
-                FVarVista.Value = System.Convert.ToString(Math.Min(2,FVista)); 
+                FVarVista.Value = System.Convert.ToString(Math.Min(Constant.TP_VISTA_LISTINO,FVista)); 
             }
             finally
             {

@@ -481,11 +481,11 @@ namespace PriMusWord
             {
                 objApp.System.Cursor = WdCursorType.wdCursorWait;
                 assem = Assembly.GetAssembly(GetType());
-                if (aTpDoc == 0) //DG
+                if (aTpDoc == Constant.TP_DOC_LISTINO) //DG
                 {
                     strm = assem.GetManifestResourceStream("PriMusWord.PriMus-DCF for Word (Listino).doc");
                 }
-                else if (aTpDoc == 1) //VC
+                else if (aTpDoc == Constant.TP_DOC_MISURAZ) //VC
                 {
                     strm = assem.GetManifestResourceStream("PriMusWord.PriMus-DCF for Word (Computo).doc");
                 }
@@ -589,14 +589,14 @@ namespace PriMusWord
 
                 switch (FActivePriMusDoc.VistaAttiva)
                 {
-                    case 0:
-                        FActivePriMusDoc.IEditorX.VistaAttiva = (sbyte)0;
+                    case Constant.TP_VISTA_DATI_GEN:
+                        FActivePriMusDoc.IEditorX.VistaAttiva = Constant.TP_VISTA_DATI_GEN;
                         break;
-                    case 2:
-                        FActivePriMusDoc.IEditorX.VistaAttiva = (sbyte)2;
+                    case Constant.TP_VISTA_LISTINO:
+                        FActivePriMusDoc.IEditorX.VistaAttiva = Constant.TP_VISTA_LISTINO;
                         break;
-                    case 1:
-                        FActivePriMusDoc.IEditorX.VistaAttiva = (sbyte)1;
+                    case Constant.TP_VISTA_MISURAZ:
+                        FActivePriMusDoc.IEditorX.VistaAttiva = Constant.TP_VISTA_MISURAZ;
                         break;
 
                 }
@@ -1054,15 +1054,15 @@ namespace PriMusWord
                 // for prices. Any other value leaves s empty, and no document is created.
                 switch (FActivePriMusDoc.VistaAttiva)
                 {
-                    case 0:
+                    case Constant.TP_VISTA_DATI_GEN:
                         s = FActivePriMusDoc.IEditorX.OfficeGetDGRTF();
                         IncProgressBar();
                         break;
-                    case 2:
+                    case Constant.TP_VISTA_LISTINO:
                         s = FActivePriMusDoc.IEditorX.OfficeGetEPRTF(false);
                         IncProgressBar();
                         break;
-                    case 1:
+                    case Constant.TP_VISTA_MISURAZ:
                         s = FActivePriMusDoc.IEditorX.OfficeGetVCRTF(false);
                         IncProgressBar();
                         break;
@@ -1144,13 +1144,13 @@ namespace PriMusWord
                 ed.OfficeDataCmpInit(0);
                 switch (vista)
                 {
-                    case 0:
+                    case Constant.TP_VISTA_DATI_GEN:
                         s = ed.OfficeGetDGXml();
                         break;
-                    case 2:
+                    case Constant.TP_VISTA_LISTINO:
                         s = ed.OfficeGetEPXml(true, false);
                         break;
-                    case 1:
+                    case Constant.TP_VISTA_MISURAZ:
                         s = ed.OfficeGetVCXml(true, false);
                         break;
                 }
@@ -1172,7 +1172,7 @@ namespace PriMusWord
                     Excel.Workbook wb = ExcelApplication.Workbooks.Add(lFile);
                     Excel.XmlMap map = GetMappingFromNamespace(wb, nameSpace[vista]);
                     IncProgressBar();
-                    if (vista == 0)
+                    if (vista == Constant.TP_VISTA_DATI_GEN)
                     {
                         map.Import(s, true);
                     }
@@ -1185,7 +1185,7 @@ namespace PriMusWord
                         IncProgressBar();
                         int[] rows = null;
                         int nImg = 0;
-                        if (vista == 1)
+                        if (vista == Constant.TP_VISTA_MISURAZ)
                         {
                             FActivePriMusDoc.InitListRowVC();
                             rows = FActivePriMusDoc.ListRowVC;
@@ -1205,8 +1205,8 @@ namespace PriMusWord
                         IncProgressBar();
                         for (int i = 0; i < nImg; i++)
                         {
-                            int idRow = vista == 1 ? ed.OfficeGetLsImageVCIDRow(i) : ed.OfficeGetLsImageEPIDRow(i);
-                            string img = vista == 1 ? ed.OfficeGetLsImageVCValue(i) : ed.OfficeGetLsImageEPValue(i);
+                            int idRow = vista == Constant.TP_VISTA_MISURAZ ? ed.OfficeGetLsImageVCIDRow(i) : ed.OfficeGetLsImageEPIDRow(i);
+                            string img = vista == Constant.TP_VISTA_MISURAZ ? ed.OfficeGetLsImageVCValue(i) : ed.OfficeGetLsImageEPValue(i);
                             if (img != "")
                             {
                                 Excel.Range cell = (Excel.Range)table.ListRows[Array.IndexOf(rows, idRow) + 1].Range.Cells[1, 3];
@@ -1233,7 +1233,7 @@ namespace PriMusWord
                 {
                     File.Delete(lFile);
                 }
-                if (vista == 0 && s != "")
+                if (vista == Constant.TP_VISTA_DATI_GEN && s != "")
                 {
                     File.Delete(s);
                 }
@@ -1288,15 +1288,15 @@ namespace PriMusWord
 
                 objApp.System.Cursor = WdCursorType.wdCursorWait;
                 assem = Assembly.GetAssembly(GetType());
-                if (aVista == 0) //DG
+                if (aVista == Constant.TP_VISTA_DATI_GEN) //DG
                 {
                     strm = assem.GetManifestResourceStream("PriMusWord.DatiGenerali.xls");
                 }
-                else if (aVista == 2) //EP
+                else if (aVista == Constant.TP_VISTA_LISTINO) //EP
                 {
                     strm = assem.GetManifestResourceStream("PriMusWord.Prezzi.xls");
                 }
-                else if (aVista == 1) //VC
+                else if (aVista == Constant.TP_VISTA_MISURAZ) //VC
                 {
                     strm = assem.GetManifestResourceStream("PriMusWord.Misurazioni.xls");
                 }
@@ -1714,7 +1714,7 @@ namespace PriMusWord
                             {
                                 if (!FActivePriMusDoc.IsInizializeAllocate)
                                 {
-                                    FActivePriMusDoc.IEditorX.OfficeIniectInizialize(1, strLinkFile);
+                                    FActivePriMusDoc.IEditorX.OfficeIniectInizialize(Constant.APP_WORD, strLinkFile);
                                 }
                                 // Blocks the Word UI thread for three seconds before the editor
                                 // window is injected.
@@ -1801,12 +1801,12 @@ namespace PriMusWord
             {
                 case ControlStampa:
                     vista = FActivePriMusDoc.VistaAttiva;
-                    if (FActivePriMusDoc.IEditorX.TipoDoc == 0)
+                    if (FActivePriMusDoc.IEditorX.TipoDoc == Constant.TP_DOC_LISTINO)
                     {
                         Count = 2;
                         List.SetValue("Dati generali", 1);
                         List.SetValue("Prezzi", 2);
-                        if (vista == 2)
+                        if (vista == Constant.TP_VISTA_LISTINO)
                             vista = 1;
                     }
                     else
@@ -1819,11 +1819,11 @@ namespace PriMusWord
                     // View 3 adds a fourth entry, "Stampa". For a bill of quantities on view 3
                     // this gives Count 4 and InitialSelected 4. For a price list on view 3 it
                     // gives Count 3 and InitialSelected 3.
-                    if (vista == 3)
+                    if (vista == Constant.TP_VISTA_STAMPA)
                     {
                         Count = Count + 1;
                         List.SetValue("Stampa", Count);
-                        if (FActivePriMusDoc.IEditorX.TipoDoc == 0 && vista == 3)
+                        if (FActivePriMusDoc.IEditorX.TipoDoc == Constant.TP_DOC_LISTINO && vista == Constant.TP_VISTA_STAMPA)
                         { vista = 2; }
                     }
                     InitialSelected = vista + 1;
@@ -1878,7 +1878,7 @@ namespace PriMusWord
 
                     ShowEditorPriMusDCF();
 
-                    NuovoDocumento(0);
+                    NuovoDocumento(Constant.TP_DOC_LISTINO);
                     break;
                 case ControlComputoEP:
                     try
@@ -1893,7 +1893,7 @@ namespace PriMusWord
                     catch { }
 
                     ShowEditorPriMusDCF();
-                    NuovoDocumento(1);
+                    NuovoDocumento(Constant.TP_DOC_MISURAZ);
                     break;
                 case ControlApri:
                     try
@@ -2004,9 +2004,9 @@ namespace PriMusWord
                         FActivePriMusDoc.Doc.SmartDocument.RefreshPane();
                     }
                     // A price list has no measurement view, so view 1 is moved to prices.
-                    if (FActivePriMusDoc.IEditorX.TipoDoc == 0 && FActivePriMusDoc.VistaAttiva == 1)
+                    if (FActivePriMusDoc.IEditorX.TipoDoc == Constant.TP_DOC_LISTINO && FActivePriMusDoc.VistaAttiva == Constant.TP_VISTA_MISURAZ)
                     {
-                        FActivePriMusDoc.VistaAttiva = 2;
+                        FActivePriMusDoc.VistaAttiva = Constant.TP_VISTA_LISTINO;
                     }
                     FActivePriMusDoc.IEditorX.OfficeEnableAppl(false);
                     FActivePriMusDoc.IEditorX.OfficeEnableAppl(true);
@@ -2036,9 +2036,9 @@ namespace PriMusWord
                     {
                         FActivePriMusDoc.Doc.SmartDocument.RefreshPane();
                     }
-                    if (FActivePriMusDoc.IEditorX.TipoDoc == 0 && FActivePriMusDoc.VistaAttiva == 1)
+                    if (FActivePriMusDoc.IEditorX.TipoDoc == Constant.TP_DOC_LISTINO && FActivePriMusDoc.VistaAttiva == Constant.TP_VISTA_MISURAZ)
                     {
-                        FActivePriMusDoc.VistaAttiva = 2;
+                        FActivePriMusDoc.VistaAttiva = Constant.TP_VISTA_LISTINO;
                     }
                     FActivePriMusDoc.IEditorX.OfficeEnableAppl(false);
                     FActivePriMusDoc.IEditorX.OfficeEnableAppl(true);
@@ -2047,7 +2047,7 @@ namespace PriMusWord
                 case ControlDocWord:
                     ShowEditorPriMusDCF();
                     // Export to Word or Excel is allowed only for views 0 to 2.
-                    if (FActivePriMusDoc.IEditorX.VistaAttiva > 2)
+                    if (FActivePriMusDoc.IEditorX.VistaAttiva > Constant.TP_VISTA_LISTINO)
                     { return; }
                     TimerVista.Stop();
                     NuovoDocumento_Word();
@@ -2055,7 +2055,7 @@ namespace PriMusWord
                     break;
                 case ControlDocExcel:
                     ShowEditorPriMusDCF();
-                    if (FActivePriMusDoc.IEditorX.VistaAttiva > 2)
+                    if (FActivePriMusDoc.IEditorX.VistaAttiva > Constant.TP_VISTA_LISTINO)
                     { return; }
                     TimerVista.Stop();
                     NuovoDocumento_Excel();
@@ -2128,9 +2128,9 @@ namespace PriMusWord
             {
                 case ControlStampa:
                     lo = false;
-                    lo = (FActivePriMusDoc.VistaAttiva == 3);
+                    lo = (FActivePriMusDoc.VistaAttiva == Constant.TP_VISTA_STAMPA);
                     FActivePriMusDoc.VistaAttiva = Selected - 1;
-                    if (FActivePriMusDoc.IEditorX.TipoDoc == 0 && Selected == 2)
+                    if (FActivePriMusDoc.IEditorX.TipoDoc == Constant.TP_DOC_LISTINO && Selected == 2)
                     {
                         FActivePriMusDoc.VistaAttiva = Selected;
                     }
