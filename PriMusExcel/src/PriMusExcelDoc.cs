@@ -217,8 +217,7 @@ namespace PriMusExcel
 		{
             if (FIEditorX == null)
                 return;
-            Int32 vVista = Convert.ToInt32(FCellVista.Value2);
-            FVista = vVista;
+            FVista = Convert.ToInt32(FCellVista.Value2);
 		}
 
 		#endregion

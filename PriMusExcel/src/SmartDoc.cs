@@ -1095,9 +1095,9 @@ namespace PriMusExcel {
 			IEnumerator wrE = FTableObj.Keys.GetEnumerator();
 			wrE.Reset(); //autoposizionante sul nr.item di lista -1
 			while(wrE.MoveNext()) { //su documento aperto
-				string wrkNomeWB = ((Excel.Workbook)(Excel.Workbook)wrE.Current).Name;
+				string wrkNomeWB = ((Excel.Workbook)wrE.Current).Name;
 				if(aNomeWorkBook.Equals(wrkNomeWB)) {
-					TableWorkBookOpen[wrkNomeWB] = (Excel.Workbook)wrE.Current;
+					TableWorkBookOpen[wrkNomeWB] = wrE.Current;
 				}
 			}
 		}

@@ -253,8 +253,7 @@ namespace PriMusWord
             {
                 return;
             }
-            Int32 lnVista = System.Convert.ToInt32(FVarVista.Value);
-            FVista = lnVista;
+            FVista = System.Convert.ToInt32(FVarVista.Value);
         }
         
         public void InitVariabili(Document aDoc, PriMusOcx.IPriMusXMain MainX)

@@ -237,7 +237,7 @@ namespace PriMusWord
             {
                 try
                 {
-                    idRow = (int)FActivePriMusDoc.IEditorX.OfficeGetEPIDRowChangeValue(i);
+                    idRow = FActivePriMusDoc.IEditorX.OfficeGetEPIDRowChangeValue(i);
                     FActivePriMusDoc.IEditorX.OfficeGetEPRowValuesFromID(idRow, ref s1, ref s2, ref s3, ref s4, ref s5, ref s6, false);
 
                     // Table rows are found from the row id's position in ListRowEP plus the four
@@ -272,7 +272,7 @@ namespace PriMusWord
             {
                 try
                 {
-                    idRow = (int)FActivePriMusDoc.IEditorX.OfficeGetVCIDRowChangeValue(i);
+                    idRow = FActivePriMusDoc.IEditorX.OfficeGetVCIDRowChangeValue(i);
                     FActivePriMusDoc.IEditorX.OfficeGetVCRowValuesFromID(idRow, ref s1, ref s2, ref s3, ref s4, ref s5, ref s6, ref s7, ref s8, false);
 
                     // Same mapping for the measurement table with five header rows: index 0 lands
@@ -530,8 +530,7 @@ namespace PriMusWord
         /// </summary>
         private string AdjustStrForPriMus(string aStr)
         {
-            string s = aStr.Replace(ROW_END, "");
-            return s;
+            return aStr.Replace(ROW_END, "");
 
         }
 
@@ -562,7 +561,7 @@ namespace PriMusWord
             {
                 // This value is passed as the Template argument of Documents.Add, not as a
                 // read-only flag.
-                object readOnly = (object)lFile;
+                object readOnly = lFile;
                 objApp.Documents.Add(ref readOnly, ref objMissing, ref objMissing, ref objMissing);
                 File.Delete(lFile);
             }
@@ -1091,7 +1090,6 @@ namespace PriMusWord
                     object val = s.Replace(CHR_BARRA, CHR_D_BARRA);
                     IncProgressBar();
                     object test = true;
-                    Range r = objApp.Selection.Range;
                     IncProgressBar();
                     Field field = objApp.Selection.Range.Fields.Add(objApp.Selection.Range, ref typeTest, ref val, ref test);
                     IncProgressBar();
@@ -2188,7 +2186,7 @@ namespace PriMusWord
             if (FActivePriMusDoc == null) { return; }
             byte[] buffer = null;
             buffer = System.Text.Encoding.UTF8.GetBytes(FActivePriMusDoc.IEditorX.OfficeGetVCRTF(false));
-            int DataLen = (int)(buffer.Length);
+            int DataLen = buffer.Length;
             FStreamFile.Write(buffer, 0, DataLen);
             buffer = null;
             FStreamFile.Close();
@@ -2216,7 +2214,7 @@ namespace PriMusWord
             if (FActivePriMusDoc == null) { return; }
             byte[] buffer = null;
             buffer = System.Text.Encoding.UTF8.GetBytes(FActivePriMusDoc.IEditorX.OfficeGetEPRTF(false));
-            int DataLen = (int)(buffer.Length);
+            int DataLen = buffer.Length;
             FStreamFile.Write(buffer, 0, DataLen);
             buffer = null;
             FStreamFile.Close();
