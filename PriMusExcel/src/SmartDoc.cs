@@ -371,35 +371,35 @@ namespace PriMusExcel {
 
 		#region Eventi  objApp
 		//la vista PriMus è un CustomTask, sulla BarraDeiTask Excel
-		private void ThisWorkbook_BeforSave(Excel.Workbook WorkB, bool aBol1, ref bool aBol2) {
+		private void ThisWorkbook_BeforSave(Excel.Workbook WorkB, bool aSaveAsUI, ref bool aCancel) {
 			if(FActivePriMusDoc.WrBk == WorkB) {
 				FActivePriMusDoc.SalvaDocumento();
 			}
 		}
 		/// <summary>
-		/// aBol2 is Excel's Cancel flag. Setting it to true keeps the workbook open. The editor can
-		/// veto the close before any save prompt.
+		/// Setting aCancel to true keeps the workbook open. The editor can veto the close before any
+		/// save prompt.
 		/// </summary>
-		private void   ThisWorkbook_BeforClose(Excel.Workbook WorkB, ref bool aBol2) {
+		private void   ThisWorkbook_BeforClose(Excel.Workbook WorkB, ref bool aCancel) {
 			objApp.DisplayAlerts=false;
 			try {
 			    if( (FActivePriMusDoc.IEditorX != null) && (! FActivePriMusDoc.IEditorX.CanClose())) {
-					aBol2=true;
+					aCancel=true;
 					return;
 				}
-				if(!aBol2) {
+				if(!aCancel) {
 					// appoggioWorkB* remember a workbook that was already asked about. Without
 					// them, Excel firing BeforeClose again would bring up the prompt a second
 					// time.
 					if(FTableObj!=null && FTableObj.ContainsKey(WorkB) && appoggioWorkBPriMus != WorkB) {
 						FActivePriMusDoc = ((PriMusExcelDoc)FTableObj[WorkB]);
-						if(SalvaDocPriMus(WorkB,ref aBol2) != DialogResult.Cancel) {
+						if(SalvaDocPriMus(WorkB,ref aCancel) != DialogResult.Cancel) {
 							appoggioWorkBPriMus = WorkB;
 						}else{
 							appoggioWorkBPriMus = null;
 						}
 					} else if(ContainDocExcel(WorkB) && appoggioWorkBExcel != WorkB) {
-						if(SalvaDocExcel(WorkB,ref aBol2) != DialogResult.Cancel) {
+						if(SalvaDocExcel(WorkB,ref aCancel) != DialogResult.Cancel) {
 							appoggioWorkBExcel = WorkB;
 						}else{
 							appoggioWorkBExcel = null;
@@ -414,10 +414,10 @@ namespace PriMusExcel {
 		private void SheetComputo_SelectionChange(Excel.Range aRange) {
 		}
 
-		private void   ThisWorkbook_BeforeXmlImport(Excel.XmlMap aMap, string aStr, bool aBool,ref bool aBool1) {
+		private void   ThisWorkbook_BeforeXmlImport(Excel.XmlMap aMap, string aUrl, bool aIsRefresh,ref bool aCancel) {
 			doChange=false;
 		}
-		private void   ThisWorkbook_AfterXmlImport(Excel.XmlMap aMap, bool aBool, Excel.XlXmlImportResult aResult) {
+		private void   ThisWorkbook_AfterXmlImport(Excel.XmlMap aMap, bool aIsRefresh, Excel.XlXmlImportResult aResult) {
 			doChange=true;
 		}
 		private void objApp_WorkbookDeactivate(Excel.Workbook aWbk) {
@@ -913,7 +913,7 @@ namespace PriMusExcel {
 			return ok;
 		}
 
-		private DialogResult SalvaDocPriMus(Excel.Workbook WorkB, ref bool aBol2) {
+		private DialogResult SalvaDocPriMus(Excel.Workbook WorkB, ref bool aCancel) {
 			DialogResult ret;
 			DialogResult retClose=DialogResult.Cancel;
 			bool isMsg = true;
@@ -927,32 +927,32 @@ namespace PriMusExcel {
 							this.DeactiveHideToolBox();
 							ret=MessageBox.Show("Salvare le modifiche apportate a '" + WorkB.Name + "' ?","Microsoft Excel",MessageBoxButtons.YesNoCancel,MessageBoxIcon.Exclamation);
 							switch(ret) {
-								case DialogResult.Yes: 	aBol2=false;
+								case DialogResult.Yes: 	aCancel=false;
 													// SalvaDocumento returns true only when the Save-As
 													// dialog was cancelled, or the save failed, during a
 													// close. Then the loop asks again and the close stays
 													// cancelled.
 													isMsg = this.SalvaDocumento(true,WorkB);
 													if(isMsg) {
-														aBol2=true;
+														aCancel=true;
 													} else {
 														isMsg=false;
 														if(FActivePriMusDoc.SalvaDocumento()) {
 															RemoveObject(WorkB);
 															listaWorkPriMusCanc.Add(WorkB); //cancella e aggiunge a lista di workBook notificati
 														} else {
-															aBol2=true;
+															aCancel=true;
 														}
 													}
 													retClose = DialogResult.Yes;
 													break;
-								case DialogResult.No: 	aBol2=false;
+								case DialogResult.No: 	aCancel=false;
 													RemoveObject(WorkB);
 													listaWorkPriMusCanc.Add(WorkB);
 													isMsg=false;
 													retClose = DialogResult.No;
 													break;
-								case DialogResult.Cancel: aBol2=true;
+								case DialogResult.Cancel: aCancel=true;
 													isMsg=false;
 													retClose = DialogResult.Cancel;
 													break;
@@ -970,7 +970,7 @@ namespace PriMusExcel {
 			}
 			return retClose;
 		}
-		private DialogResult SalvaDocExcel(Excel.Workbook WorkB, ref bool aBol2) {
+		private DialogResult SalvaDocExcel(Excel.Workbook WorkB, ref bool aCancel) {
 			DialogResult ret;
 			DialogResult retClose=DialogResult.Cancel;
 			bool isMsg = true;
@@ -980,20 +980,20 @@ namespace PriMusExcel {
 						this.DeactiveHideToolBox(); //nasconde toolbox
 						ret=MessageBox.Show("Salvare le modifiche apportate a '" + WorkB.Name + "' ?","Microsoft Excel",MessageBoxButtons.YesNoCancel,MessageBoxIcon.Exclamation);
 						switch(ret) {
-							case DialogResult.Yes: 	aBol2=false;
+							case DialogResult.Yes: 	aCancel=false;
 													isMsg = this.SalvaDocumento(true,WorkB);
 													if(isMsg) {
-														aBol2=true;
+														aCancel=true;
 													} else {
 														isMsg=false;
 													}
 													retClose = DialogResult.Yes;
 													break;
-							case DialogResult.No: 	aBol2=false;
+							case DialogResult.No: 	aCancel=false;
 													isMsg=false;
 													retClose = DialogResult.No;
 													break;
-							case DialogResult.Cancel: aBol2=true;
+							case DialogResult.Cancel: aCancel=true;
 													isMsg=false;
 													retClose = DialogResult.Cancel;
 													break;

@@ -156,14 +156,14 @@ namespace PriMusWord
                 // The node range is taken first, then every existing field in the node is removed,
                 // so only the new include field is left.
                 DeleteAllDocFields();
-                object typeTest = WdFieldType.wdFieldInclude;
+                object tipoCampo = WdFieldType.wdFieldInclude;
                 // Backslashes are doubled because an INCLUDETEXT field code reads a single
                 // backslash as an escape, so the file path must be written as C:\\dir\\file.rtf.
                 object val = lFile.Replace(CHR_BARRA, CHR_D_BARRA);
-                object test = true;
+                object formato = true;
                 // The last argument is PreserveFormatting. Word reads the RTF while the field is
                 // being added, which is why the file can be deleted in the finally block.
-                FActivePriMusDoc.Doc.XMLNodes[1].Range.Fields.Add(range, ref typeTest, ref val, ref test);
+                FActivePriMusDoc.Doc.XMLNodes[1].Range.Fields.Add(range, ref tipoCampo, ref val, ref formato);
             }
             catch (System.Exception e)
             {
@@ -184,10 +184,10 @@ namespace PriMusWord
             {
                 Range range = FActivePriMusDoc.Doc.XMLNodes[1].Range;
                 DeleteAllDocFields();
-                object typeTest = WdFieldType.wdFieldInclude;
+                object tipoCampo = WdFieldType.wdFieldInclude;
                 object val = lFile.Replace(CHR_BARRA, CHR_D_BARRA);
-                object test = true;
-                FActivePriMusDoc.Doc.XMLNodes[1].Range.Fields.Add(range, ref typeTest, ref val, ref test);
+                object formato = true;
+                FActivePriMusDoc.Doc.XMLNodes[1].Range.Fields.Add(range, ref tipoCampo, ref val, ref formato);
             }
             catch (System.Exception e)
             {
@@ -208,10 +208,10 @@ namespace PriMusWord
                 Range range = FActivePriMusDoc.Doc.XMLNodes[1].Range;
                 DeleteAllDocFields();
 
-                object typeTest = WdFieldType.wdFieldInclude;
+                object tipoCampo = WdFieldType.wdFieldInclude;
                 object val = lFile.Replace(CHR_BARRA, CHR_D_BARRA);
-                object test = true;
-                FActivePriMusDoc.Doc.XMLNodes[1].Range.Fields.Add(range, ref typeTest, ref val, ref test);
+                object formato = true;
+                FActivePriMusDoc.Doc.XMLNodes[1].Range.Fields.Add(range, ref tipoCampo, ref val, ref formato);
             }
             catch (System.Exception e)
             {
@@ -297,7 +297,7 @@ namespace PriMusWord
 
         #endregion
         #region SmartDocument Event Handlers
-        private void thisDocument_BeforSave(Document aDoc, ref bool aBol1, ref bool aBol2)
+        private void thisDocument_BeforSave(Document aDoc, ref bool aSaveAsUI, ref bool aCancel)
         {
 
             if (FActivePriMusDoc != null && FActivePriMusDoc.Doc == aDoc)
@@ -308,10 +308,9 @@ namespace PriMusWord
         }
 
         /// <summary>
-        /// Handles Word's close event. aBol2 is the Cancel flag: setting it to true keeps the
-        /// document open.
+        /// Handles Word's close event. Setting aCancel to true keeps the document open.
         /// </summary>
-        private void thisDocument_BeforClose(Document aDoc, ref bool aBol2)
+        private void thisDocument_BeforClose(Document aDoc, ref bool aCancel)
         {
             try
             {
@@ -321,19 +320,19 @@ namespace PriMusWord
                     // question is asked.
                     if (!FActivePriMusDoc.IEditorX.CanClose())
                     {
-                        aBol2 = true;
+                        aCancel = true;
                         return;
                     }
                 }
 
-                if (!aBol2)
+                if (!aCancel)
                 {
                     // appoggioWorkBPriMus remembers the last estimating document already asked
                     // about. A second close event for the same document then does not ask again.
                     if (FTableObj != null && FTableObj.ContainsKey(aDoc) && appoggioWorkBPriMus != aDoc)
                     {
                         FActivePriMusDoc = (PriMusWordDoc)FTableObj[aDoc];
-                        System.Windows.Forms.DialogResult r = SalvaDocPriMus(aDoc, ref aBol2);
+                        System.Windows.Forms.DialogResult r = SalvaDocPriMus(aDoc, ref aCancel);
 
                         if (r != System.Windows.Forms.DialogResult.Cancel)
                         {
@@ -348,7 +347,7 @@ namespace PriMusWord
                     }
                     else if (ContainDocWord(aDoc) && appoggioWorkBWord != aDoc)
                     {
-                        System.Windows.Forms.DialogResult r = SalvaDocWord(aDoc, ref aBol2);
+                        System.Windows.Forms.DialogResult r = SalvaDocWord(aDoc, ref aCancel);
                         if (r != System.Windows.Forms.DialogResult.Cancel)
                         {
                             appoggioWorkBWord = aDoc;
@@ -559,10 +558,8 @@ namespace PriMusWord
 
             if (lFile != "")
             {
-                // This value is passed as the Template argument of Documents.Add, not as a
-                // read-only flag.
-                object readOnly = lFile;
-                objApp.Documents.Add(ref readOnly, ref objMissing, ref objMissing, ref objMissing);
+                object modello = lFile;
+                objApp.Documents.Add(ref modello, ref objMissing, ref objMissing, ref objMissing);
                 File.Delete(lFile);
             }
 
@@ -705,7 +702,7 @@ namespace PriMusWord
         /// Cancel. It also returns Cancel when no question was needed, after the document has been
         /// unregistered.
         /// </summary>
-        private System.Windows.Forms.DialogResult SalvaDocPriMus(Document aDoc, ref bool aBol2)
+        private System.Windows.Forms.DialogResult SalvaDocPriMus(Document aDoc, ref bool aCancel)
         {
             DialogResult dr;
             DialogResult r = DialogResult.Cancel;
@@ -745,12 +742,12 @@ namespace PriMusWord
                                 switch (dr)
                                 {
                                     case System.Windows.Forms.DialogResult.Yes:
-                                        aBol2 = false;
+                                        aCancel = false;
                                         Do = SalvaDocumento(true, aDoc);
                                         if (Do)
                                         {
                                             //Non ho salvato devo annullare
-                                            aBol2 = true;
+                                            aCancel = true;
                                         }
                                         else
                                         {
@@ -770,14 +767,14 @@ namespace PriMusWord
                                             }
                                             else
                                             {
-                                                aBol2 = true;
+                                                aCancel = true;
                                             }
 
                                         }
                                         r = System.Windows.Forms.DialogResult.Yes;
                                         break;
                                     case System.Windows.Forms.DialogResult.No:
-                                        aBol2 = false;
+                                        aCancel = false;
                                         RemoveObject(aDoc);
                                         listaWorkPriMusCanc.Add(aDoc);
                                         Do = false;
@@ -787,7 +784,7 @@ namespace PriMusWord
                                         aDoc.Saved = true;
                                         break;
                                     case System.Windows.Forms.DialogResult.Cancel:
-                                        aBol2 = true;
+                                        aCancel = true;
                                         Do = false;
                                         r = System.Windows.Forms.DialogResult.Cancel;
                                         break;
@@ -820,7 +817,7 @@ namespace PriMusWord
         /// Same save question for plain Word documents. It is shown only when the document is dirty
         /// and ContainDocWord accepts it.
         /// </summary>
-        private System.Windows.Forms.DialogResult SalvaDocWord(Document aDoc, ref bool aBol2)
+        private System.Windows.Forms.DialogResult SalvaDocWord(Document aDoc, ref bool aCancel)
         {
             DialogResult dr;
             DialogResult r = DialogResult.Cancel;
@@ -849,12 +846,12 @@ namespace PriMusWord
                         switch (dr)
                         {
                             case System.Windows.Forms.DialogResult.Yes:
-                                aBol2 = false;
+                                aCancel = false;
                                 Do = SalvaDocumento(true, aDoc);
                                 if (Do)
                                 {
                                     //Non ho salvato devo annullare
-                                    aBol2 = true;
+                                    aCancel = true;
                                 }
                                 else
                                 {
@@ -864,13 +861,13 @@ namespace PriMusWord
                                 r = System.Windows.Forms.DialogResult.Yes;
                                 break;
                             case System.Windows.Forms.DialogResult.No:
-                                aBol2 = false;
+                                aCancel = false;
                                 Do = false;
                                 r = System.Windows.Forms.DialogResult.No;
                                 aDoc.Saved = true;
                                 break;
                             case System.Windows.Forms.DialogResult.Cancel:
-                                aBol2 = true;
+                                aCancel = true;
                                 Do = false;
                                 r = System.Windows.Forms.DialogResult.Cancel;
                                 break;
@@ -1070,11 +1067,11 @@ namespace PriMusWord
                 if (s != "")
                 {
 
-                    object readOnly = true;
+                    object visibile = true;
                     DlgMessaggi.Visible = false;
-                    // The fourth argument of Documents.Add is Visible. The progress dialog is
-                    // hidden while the new document opens and shown again afterwards.
-                    docAppoggio = objApp.Documents.Add(ref objMissing, ref objMissing, ref objMissing, ref readOnly);
+                    // The progress dialog is hidden while the new document opens and shown again
+                    // afterwards.
+                    docAppoggio = objApp.Documents.Add(ref objMissing, ref objMissing, ref objMissing, ref visibile);
                     IncProgressBar();
                     DlgMessaggi.Visible = true;
 
@@ -1086,12 +1083,12 @@ namespace PriMusWord
 
                     IncProgressBar();
 
-                    object typeTest = WdFieldType.wdFieldInclude;
+                    object tipoCampo = WdFieldType.wdFieldInclude;
                     object val = s.Replace(CHR_BARRA, CHR_D_BARRA);
                     IncProgressBar();
-                    object test = true;
+                    object formato = true;
                     IncProgressBar();
-                    Field field = objApp.Selection.Range.Fields.Add(objApp.Selection.Range, ref typeTest, ref val, ref test);
+                    Field field = objApp.Selection.Range.Fields.Add(objApp.Selection.Range, ref tipoCampo, ref val, ref formato);
                     IncProgressBar();
                     IncProgressBar();
                     field.ShowCodes = false;
@@ -2195,10 +2192,10 @@ namespace PriMusWord
             {
                 Range range = FActivePriMusDoc.Doc.XMLNodes[1].Range;
                 DeleteAllDocFields();
-                object typeTest = WdFieldType.wdFieldInclude;
+                object tipoCampo = WdFieldType.wdFieldInclude;
                 object val = lFile.Replace(CHR_BARRA, CHR_D_BARRA);
-                object test = true;
-                field = objApp.Selection.Range.Fields.Add(objApp.Selection.Range, ref typeTest, ref val, ref test);
+                object formato = true;
+                field = objApp.Selection.Range.Fields.Add(objApp.Selection.Range, ref tipoCampo, ref val, ref formato);
                 field.ShowCodes = false;
                 File.Delete(lFile);
             }
@@ -2226,10 +2223,10 @@ namespace PriMusWord
 
                 range.Select();
                 DeleteAllDocFields();
-                object typeTest = WdFieldType.wdFieldInclude;
+                object tipoCampo = WdFieldType.wdFieldInclude;
                 object val = lFile.Replace(CHR_BARRA, CHR_D_BARRA);
-                object test = true;
-                field = objApp.Selection.Range.Fields.Add(objApp.Selection.Range, ref typeTest, ref val, ref test);
+                object formato = true;
+                field = objApp.Selection.Range.Fields.Add(objApp.Selection.Range, ref tipoCampo, ref val, ref formato);
                 field.ShowCodes = false;
                 File.Delete(lFile);
             }
