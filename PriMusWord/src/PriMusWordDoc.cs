@@ -112,9 +112,9 @@ namespace PriMusWord
         private void SaveHexData(Int64 aNumVar)
         {
             Boolean isVar = false;
-            int i2 = 0;
-            int i3 = 0;
-            int i5 = FHexData.Length;
+            int inizio = 0;
+            int lunghezza = 0;
+            int lunghezzaTot = FHexData.Length;
             
 
             for (int i = 0; i < aNumVar; i++)
@@ -128,17 +128,17 @@ namespace PriMusWord
 
                         try
                         {
-                            i2 = (int)(i * MAX_VAR_CHAR);
+                            inizio = (int)(i * MAX_VAR_CHAR);
                             if (i == aNumVar - 1) //é l'ultimo
                             {
-                                i3 = (int)(i5 - i * MAX_VAR_CHAR);
+                                lunghezza = (int)(lunghezzaTot - i * MAX_VAR_CHAR);
                             }
                             else
                             {
-                                i3 = (int)MAX_VAR_CHAR;
+                                lunghezza = (int)MAX_VAR_CHAR;
                             }
 
-                            FVarValue = FHexData.Substring(i2, i3);
+                            FVarValue = FHexData.Substring(inizio, lunghezza);
                             v.Value = System.Convert.ToString(FVarValue);
                             FVarValue = "";
                             break;
@@ -153,17 +153,17 @@ namespace PriMusWord
                 {
                     try
                     {
-                        i2 = (int)(i * MAX_VAR_CHAR);
+                        inizio = (int)(i * MAX_VAR_CHAR);
                         if (i == aNumVar - 1) //é l'ultimo
                         {
-                            i3 = (int)(i5 - i * MAX_VAR_CHAR);
+                            lunghezza = (int)(lunghezzaTot - i * MAX_VAR_CHAR);
                         }
                         else
                         {
-                            i3 = (int)MAX_VAR_CHAR;
+                            lunghezza = (int)MAX_VAR_CHAR;
                         }
 
-                        FVarValue = FHexData.Substring(i2, i3);
+                        FVarValue = FHexData.Substring(inizio, lunghezza);
                         FDoc.Variables.Add(VAR_STR_BASE + System.Convert.ToString(i), ref FVarValue);
                         FVarValue = "";
                     }
@@ -199,16 +199,16 @@ namespace PriMusWord
         private Int64 GetNumHexData()
         {
             Int64 lnOut = 0;
-            Int64 l1 = 0;
+            Int64 resto = 0;
             if (FIEditorX == null)
             {
                 return 0;
             }
 
             FHexData = FIEditorX.HexData;
-            Int64 l = FHexData.Length;
-            lnOut = Math.DivRem(l, MAX_VAR_CHAR, out l1);
-            if (l1 > 0)
+            Int64 lunghezza = FHexData.Length;
+            lnOut = Math.DivRem(lunghezza, MAX_VAR_CHAR, out resto);
+            if (resto > 0)
             {
                 lnOut = lnOut + 1;
             }
@@ -317,7 +317,7 @@ namespace PriMusWord
         public Boolean SalvaDocumento()
         {
             Boolean isOk = false;
-            Int64 l = 0;
+            Int64 lnNum = 0;
   
             //Imposto la clessidra
             FDoc.Application.System.Cursor = WdCursorType.wdCursorWait;
@@ -325,9 +325,9 @@ namespace PriMusWord
             try
             {
                 ClearAllHexData();
-                l = GetNumHexData();
-                FVarNumVar.Value = System.Convert.ToString(l);
-                SaveHexData(l);
+                lnNum = GetNumHexData();
+                FVarNumVar.Value = System.Convert.ToString(lnNum);
+                SaveHexData(lnNum);
                 if (FIEditorX.Salva())
                 {
                     if (FIEditorX.CanClose())

@@ -226,7 +226,7 @@ namespace PriMusWord
         private void UpdateTableEP(int LsCount)
         {
             int idRow = -1, Row = -1;
-            string s1 = "", s2 = "", s3 = "", s4 = "", s5 = "", s6 = "";
+            string tar = "", des = "", unMis = "", prz = "", qt = "", tot = "";
 
             // DoChange is cleared while cells are rewritten. It is set back after the loop even if
             // a cell write throws, because the catch in the loop swallows the error and the next
@@ -238,19 +238,19 @@ namespace PriMusWord
                 try
                 {
                     idRow = FActivePriMusDoc.IEditorX.OfficeGetEPIDRowChangeValue(i);
-                    FActivePriMusDoc.IEditorX.OfficeGetEPRowValuesFromID(idRow, ref s1, ref s2, ref s3, ref s4, ref s5, ref s6, false);
+                    FActivePriMusDoc.IEditorX.OfficeGetEPRowValuesFromID(idRow, ref tar, ref des, ref unMis, ref prz, ref qt, ref tot, false);
 
                     // Table rows are found from the row id's position in ListRowEP plus the four
                     // header rows. Word table rows start at 1, so the id at index 0 lands on row 4
                     // and index 3 on row 7. An id missing from the list gives IndexOf -1, which is
                     // row 3.
                     Row = Array.IndexOf(FActivePriMusDoc.ListRowEP, idRow) + ROW_HEADER_EP;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 1).Range.Text = s1;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 2).Range.Text = s2;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 3).Range.Text = s3;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 4).Range.Text = s4;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 5).Range.Text = s5;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 6).Range.Text = s6;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 1).Range.Text = tar;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 2).Range.Text = des;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 3).Range.Text = unMis;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 4).Range.Text = prz;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 5).Range.Text = qt;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 6).Range.Text = tot;
 
                 }
                 catch (System.Exception) { }
@@ -264,7 +264,7 @@ namespace PriMusWord
         private void UpdateTableVC(int LsCount)
         {
             int idRow = -1, Row = -1;
-            string s1 = "", s2 = "", s3 = "", s4 = "", s5 = "", s6 = "", s7 = "", s8 = "";
+            string des = "", parU = "", lung = "", larg = "", hPeso = "", qt = "", prz = "", tot = "";
 
             DoChange = false;
 
@@ -273,20 +273,20 @@ namespace PriMusWord
                 try
                 {
                     idRow = FActivePriMusDoc.IEditorX.OfficeGetVCIDRowChangeValue(i);
-                    FActivePriMusDoc.IEditorX.OfficeGetVCRowValuesFromID(idRow, ref s1, ref s2, ref s3, ref s4, ref s5, ref s6, ref s7, ref s8, false);
+                    FActivePriMusDoc.IEditorX.OfficeGetVCRowValuesFromID(idRow, ref des, ref parU, ref lung, ref larg, ref hPeso, ref qt, ref prz, ref tot, false);
 
                     // Same mapping for the measurement table with five header rows: index 0 lands
                     // on row 5 and index 2 on row 7. Only columns 3 to 10 are rewritten, and
                     // columns 1 and 2 keep their text.
                     Row = Array.IndexOf(FActivePriMusDoc.ListRowVC, idRow) + ROW_HEADER_VC;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 3).Range.Text = s1;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 4).Range.Text = s2;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 5).Range.Text = s3;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 6).Range.Text = s4;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 7).Range.Text = s5;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 8).Range.Text = s6;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 9).Range.Text = s7;
-                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, NUMCOLONNEVC).Range.Text = s8;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 3).Range.Text = des;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 4).Range.Text = parU;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 5).Range.Text = lung;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 6).Range.Text = larg;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 7).Range.Text = hPeso;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 8).Range.Text = qt;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, 9).Range.Text = prz;
+                    FActivePriMusDoc.Doc.Tables[1].Cell(Row, NUMCOLONNEVC).Range.Text = tot;
 
                 }
                 catch (System.Exception) { }
@@ -332,9 +332,9 @@ namespace PriMusWord
                     if (FTableObj != null && FTableObj.ContainsKey(aDoc) && appoggioWorkBPriMus != aDoc)
                     {
                         FActivePriMusDoc = (PriMusWordDoc)FTableObj[aDoc];
-                        System.Windows.Forms.DialogResult r = SalvaDocPriMus(aDoc, ref aCancel);
+                        System.Windows.Forms.DialogResult ret = SalvaDocPriMus(aDoc, ref aCancel);
 
-                        if (r != System.Windows.Forms.DialogResult.Cancel)
+                        if (ret != System.Windows.Forms.DialogResult.Cancel)
                         {
                             appoggioWorkBPriMus = aDoc;
                         }
@@ -347,8 +347,8 @@ namespace PriMusWord
                     }
                     else if (ContainDocWord(aDoc) && appoggioWorkBWord != aDoc)
                     {
-                        System.Windows.Forms.DialogResult r = SalvaDocWord(aDoc, ref aCancel);
-                        if (r != System.Windows.Forms.DialogResult.Cancel)
+                        System.Windows.Forms.DialogResult ret = SalvaDocWord(aDoc, ref aCancel);
+                        if (ret != System.Windows.Forms.DialogResult.Cancel)
                         {
                             appoggioWorkBWord = aDoc;
                         }
@@ -664,9 +664,9 @@ namespace PriMusWord
         /// </summary>
         private bool ContainDocWord(Document aDoc)
         {
-            bool b = false;
+            bool ok = false;
             if (objApp == null)
-            { return b; }
+            { return ok; }
 
             foreach (Document d in objApp.Documents)
             {
@@ -683,18 +683,18 @@ namespace PriMusWord
                         }
                         else
                         {
-                            b = true;
+                            ok = true;
                             break;
                         }
                     }
                     else
                     {
-                        b = true;
+                        ok = true;
                         break;
                     }
                 }
             }
-            return b;
+            return ok;
         }
 
         /// <summary>
@@ -704,9 +704,9 @@ namespace PriMusWord
         /// </summary>
         private System.Windows.Forms.DialogResult SalvaDocPriMus(Document aDoc, ref bool aCancel)
         {
-            DialogResult dr;
-            DialogResult r = DialogResult.Cancel;
-            bool Do = true;
+            DialogResult ret;
+            DialogResult retClose = DialogResult.Cancel;
+            bool isMsg = true;
 
             try
             {
@@ -725,7 +725,7 @@ namespace PriMusWord
                             // which means the Save As dialog was dismissed, or the save failed,
                             // during close. The user is asked again rather than the document
                             // being closed unsaved.
-                            while (Do)
+                            while (isMsg)
                             {
                                 try
                                 {
@@ -738,20 +738,20 @@ namespace PriMusWord
                                 }
                                 catch { }
 
-                                dr = MessageBox.Show("Salvare le modifiche apportate a '" + aDoc.Name + "' ?", "Microsoft Word", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
-                                switch (dr)
+                                ret = MessageBox.Show("Salvare le modifiche apportate a '" + aDoc.Name + "' ?", "Microsoft Word", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
+                                switch (ret)
                                 {
                                     case System.Windows.Forms.DialogResult.Yes:
                                         aCancel = false;
-                                        Do = SalvaDocumento(true, aDoc);
-                                        if (Do)
+                                        isMsg = SalvaDocumento(true, aDoc);
+                                        if (isMsg)
                                         {
                                             //Non ho salvato devo annullare
                                             aCancel = true;
                                         }
                                         else
                                         {
-                                            Do = false;
+                                            isMsg = false;
                                             // The editor's own save must also succeed before the
                                             // document is unregistered and marked saved. Otherwise
                                             // the close is cancelled.
@@ -771,22 +771,22 @@ namespace PriMusWord
                                             }
 
                                         }
-                                        r = System.Windows.Forms.DialogResult.Yes;
+                                        retClose = System.Windows.Forms.DialogResult.Yes;
                                         break;
                                     case System.Windows.Forms.DialogResult.No:
                                         aCancel = false;
                                         RemoveObject(aDoc);
                                         listaWorkPriMusCanc.Add(aDoc);
-                                        Do = false;
-                                        r = System.Windows.Forms.DialogResult.No;
+                                        isMsg = false;
+                                        retClose = System.Windows.Forms.DialogResult.No;
                                         // Marking the document as saved stops Word from showing
                                         // its own save prompt after this one.
                                         aDoc.Saved = true;
                                         break;
                                     case System.Windows.Forms.DialogResult.Cancel:
                                         aCancel = true;
-                                        Do = false;
-                                        r = System.Windows.Forms.DialogResult.Cancel;
+                                        isMsg = false;
+                                        retClose = System.Windows.Forms.DialogResult.Cancel;
                                         break;
 
                                 }
@@ -809,7 +809,7 @@ namespace PriMusWord
                 MessageBox.Show(e.Message, "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Stop);
             }
 
-            return r;
+            return retClose;
 
         }
 
@@ -819,9 +819,9 @@ namespace PriMusWord
         /// </summary>
         private System.Windows.Forms.DialogResult SalvaDocWord(Document aDoc, ref bool aCancel)
         {
-            DialogResult dr;
-            DialogResult r = DialogResult.Cancel;
-            bool Do = true;
+            DialogResult ret;
+            DialogResult retClose = DialogResult.Cancel;
+            bool isMsg = true;
             try
             {
 
@@ -829,7 +829,7 @@ namespace PriMusWord
                 if (!aDoc.Saved && ContainDocWord(aDoc))
                 {
 
-                    while (Do)
+                    while (isMsg)
                     {
                         try
                         {
@@ -842,34 +842,34 @@ namespace PriMusWord
                         }
                         catch { }
 
-                        dr = MessageBox.Show("Salvare le modifiche apportate a '" + aDoc.Name + "' ?", "Microsoft Word", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
-                        switch (dr)
+                        ret = MessageBox.Show("Salvare le modifiche apportate a '" + aDoc.Name + "' ?", "Microsoft Word", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
+                        switch (ret)
                         {
                             case System.Windows.Forms.DialogResult.Yes:
                                 aCancel = false;
-                                Do = SalvaDocumento(true, aDoc);
-                                if (Do)
+                                isMsg = SalvaDocumento(true, aDoc);
+                                if (isMsg)
                                 {
                                     //Non ho salvato devo annullare
                                     aCancel = true;
                                 }
                                 else
                                 {
-                                    Do = false;
+                                    isMsg = false;
                                     aDoc.Saved = true;
                                 }
-                                r = System.Windows.Forms.DialogResult.Yes;
+                                retClose = System.Windows.Forms.DialogResult.Yes;
                                 break;
                             case System.Windows.Forms.DialogResult.No:
                                 aCancel = false;
-                                Do = false;
-                                r = System.Windows.Forms.DialogResult.No;
+                                isMsg = false;
+                                retClose = System.Windows.Forms.DialogResult.No;
                                 aDoc.Saved = true;
                                 break;
                             case System.Windows.Forms.DialogResult.Cancel:
                                 aCancel = true;
-                                Do = false;
-                                r = System.Windows.Forms.DialogResult.Cancel;
+                                isMsg = false;
+                                retClose = System.Windows.Forms.DialogResult.Cancel;
                                 break;
 
                         }
@@ -882,7 +882,7 @@ namespace PriMusWord
                 MessageBox.Show(e.Message, "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Stop);
             }
 
-            return r;
+            return retClose;
         }
 
         /// <summary>
@@ -892,10 +892,10 @@ namespace PriMusWord
         /// </summary>
         private bool SalvaDocumento(bool isOnClose, Document aDoc)
         {
-            int r;
-            bool b = false;
+            int scelta;
+            bool nonSalvato = false;
 
-            string f = "";
+            string percorso = "";
 
             try
             {
@@ -905,14 +905,14 @@ namespace PriMusWord
                     // The full path is Path, a backslash and Name. For example, C:\Docs and a.doc
                     // give C:\Docs\a.doc. A document never saved has no file at that path, so it
                     // goes to Save As.
-                    f = FActivePriMusDoc.Doc.Path + CHR_BARRA + FActivePriMusDoc.Doc.Name;
+                    percorso = FActivePriMusDoc.Doc.Path + CHR_BARRA + FActivePriMusDoc.Doc.Name;
                 }
                 if (ContainDocWord(aDoc))
                 {
-                    f = aDoc.Path + CHR_BARRA + aDoc.Name;
+                    percorso = aDoc.Path + CHR_BARRA + aDoc.Name;
                 }
 
-                if (File.Exists(f))
+                if (File.Exists(percorso))
                 {
                     if (FTableObj != null && FTableObj.ContainsKey(aDoc))
                     {
@@ -941,10 +941,10 @@ namespace PriMusWord
 
                     fd.Title = "Salva col nome";
                     fd.FilterIndex = 1;
-                    r = fd.Show();
+                    scelta = fd.Show();
 
 
-                    if (r == -1 && FTableObj != null && FTableObj.ContainsKey(aDoc))
+                    if (scelta == -1 && FTableObj != null && FTableObj.ContainsKey(aDoc))
                     {
                         // Filter entries 1, 2 and 6 are the ones the warning is not shown for. Any
                         // other index makes the user hear that the add-in features will not be
@@ -958,7 +958,7 @@ namespace PriMusWord
 
                     try
                     {
-                        if (r == -1)
+                        if (scelta == -1)
                         {
                             fd.Execute();
                         }
@@ -969,11 +969,11 @@ namespace PriMusWord
                     }
 
                     // Show returns 0 when the dialog is dismissed.
-                    if (r == 0)
+                    if (scelta == 0)
                     {
                         if (isOnClose)
                         {
-                            b = true;
+                            nonSalvato = true;
                         }
                     }
 
@@ -988,11 +988,11 @@ namespace PriMusWord
             }
             catch (System.Exception e)
             {
-                b = isOnClose;
+                nonSalvato = isOnClose;
                 MessageBox.Show(e.Message, "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Stop);
             }
 
-            return b;
+            return nonSalvato;
 
 
         }
@@ -1029,7 +1029,7 @@ namespace PriMusWord
         /// </summary>
         private void NuovoDocumento_Word()
         {
-            string s = "";
+            string fileRtf = "";
             object objMissing = Missing.Value;
             Document docAppoggio = null;
 
@@ -1047,24 +1047,24 @@ namespace PriMusWord
                 FActivePriMusDoc.IEditorX.OfficeDataCmpInit(1);
                 IncProgressBar();
                 // View numbers used throughout are 0 for general data, 1 for measurements and 2
-                // for prices. Any other value leaves s empty, and no document is created.
+                // for prices. Any other value leaves fileRtf empty, and no document is created.
                 switch (FActivePriMusDoc.VistaAttiva)
                 {
                     case Constant.TP_VISTA_DATI_GEN:
-                        s = FActivePriMusDoc.IEditorX.OfficeGetDGRTF();
+                        fileRtf = FActivePriMusDoc.IEditorX.OfficeGetDGRTF();
                         IncProgressBar();
                         break;
                     case Constant.TP_VISTA_LISTINO:
-                        s = FActivePriMusDoc.IEditorX.OfficeGetEPRTF(false);
+                        fileRtf = FActivePriMusDoc.IEditorX.OfficeGetEPRTF(false);
                         IncProgressBar();
                         break;
                     case Constant.TP_VISTA_MISURAZ:
-                        s = FActivePriMusDoc.IEditorX.OfficeGetVCRTF(false);
+                        fileRtf = FActivePriMusDoc.IEditorX.OfficeGetVCRTF(false);
                         IncProgressBar();
                         break;
                 }
                 IncProgressBar();
-                if (s != "")
+                if (fileRtf != "")
                 {
 
                     object visibile = true;
@@ -1084,7 +1084,7 @@ namespace PriMusWord
                     IncProgressBar();
 
                     object tipoCampo = WdFieldType.wdFieldInclude;
-                    object val = s.Replace(CHR_BARRA, CHR_D_BARRA);
+                    object val = fileRtf.Replace(CHR_BARRA, CHR_D_BARRA);
                     IncProgressBar();
                     object formato = true;
                     IncProgressBar();
@@ -1098,9 +1098,9 @@ namespace PriMusWord
             {
                 // The RTF file is deleted and the progress dialog is closed even if building the
                 // document fails.
-                if (s != "")
+                if (fileRtf != "")
                 {
-                    File.Delete(s);
+                    File.Delete(fileRtf);
                 }
                 IncProgressBar();
                 if (DlgMessaggi != null)
@@ -1121,7 +1121,7 @@ namespace PriMusWord
         /// </summary>
         private void NuovoDocumento_Excel()
         {
-            string s = "";
+            string xml = "";
             string lFile = "";
             string[] nameSpace = { Constant.NAMESPACE_DG, Constant.NAMESPACE_VC, Constant.NAMESPACE_EP };
 
@@ -1140,17 +1140,17 @@ namespace PriMusWord
                 switch (vista)
                 {
                     case Constant.TP_VISTA_DATI_GEN:
-                        s = ed.OfficeGetDGXml();
+                        xml = ed.OfficeGetDGXml();
                         break;
                     case Constant.TP_VISTA_LISTINO:
-                        s = ed.OfficeGetEPXml(true, false);
+                        xml = ed.OfficeGetEPXml(true, false);
                         break;
                     case Constant.TP_VISTA_MISURAZ:
-                        s = ed.OfficeGetVCXml(true, false);
+                        xml = ed.OfficeGetVCXml(true, false);
                         break;
                 }
                 IncProgressBar();
-                if (s != "")
+                if (xml != "")
                 {
                     ed.OfficeDataCmpUpdateLs();
                     if (ExcelApplication == null || !IsExistProcessId(IdProcessExcel))
@@ -1169,13 +1169,13 @@ namespace PriMusWord
                     IncProgressBar();
                     if (vista == Constant.TP_VISTA_DATI_GEN)
                     {
-                        map.Import(s, true);
+                        map.Import(xml, true);
                     }
                     else
                     {
                         Excel.Worksheet ws = (Excel.Worksheet)wb.ActiveSheet;
                         Excel.ListObject table = ws.ListObjects[1];
-                        map.ImportXml(s, true);
+                        map.ImportXml(xml, true);
                         table.DataBodyRange.NumberFormat = "Standard";
                         IncProgressBar();
                         int[] rows = null;
@@ -1228,9 +1228,9 @@ namespace PriMusWord
                 {
                     File.Delete(lFile);
                 }
-                if (vista == Constant.TP_VISTA_DATI_GEN && s != "")
+                if (vista == Constant.TP_VISTA_DATI_GEN && xml != "")
                 {
-                    File.Delete(s);
+                    File.Delete(xml);
                 }
                 IncProgressBar();
                 if (DlgMessaggi != null)
@@ -1854,7 +1854,7 @@ namespace PriMusWord
         /// </summary>
         public void InvokeControl(int ControlID, string ApplicationName, object Target, string Text, string Xml, int LocaleID)
         {
-            int rn = 0;
+            int scelta = 0;
 
             switch (ControlID)
             {
@@ -1864,7 +1864,7 @@ namespace PriMusWord
                     {
                         FActivePriMusDoc.IEditorX.DeactiveControl();
                     }
-                    catch (System.Exception a) { MessageBox.Show("\n" + a.Source + "\n" + a.StackTrace + "\n" + a.InnerException + "\n" + a.Message + "\n" + a.HelpLink); }
+                    catch (System.Exception e) { MessageBox.Show("\n" + e.Source + "\n" + e.StackTrace + "\n" + e.InnerException + "\n" + e.Message + "\n" + e.HelpLink); }
                     try
                     {
                         FActivePriMusDoc.IEditorX.HideActiveToolBox();
@@ -1907,10 +1907,10 @@ namespace PriMusWord
                     FileDialog fdapri = objApp.get_FileDialog(MsoFileDialogType.msoFileDialogOpen);
                     fdapri.InitialFileName = "";
                     fdapri.FilterIndex = 3;
-                    rn = fdapri.Show();
+                    scelta = fdapri.Show();
                     // Show returns -1 only when the user confirms, so the document is opened only
                     // then.
-                    if (rn == -1)
+                    if (scelta == -1)
                     {
                         fdapri.Execute();
                     }
@@ -1947,23 +1947,23 @@ namespace PriMusWord
                     catch { }
 
                     ShowEditorPriMusDCF();
-                    FileDialog fsbt = objApp.get_FileDialog(MsoFileDialogType.msoFileDialogSaveAs);
-                    fsbt.InitialFileName = FActivePriMusDoc.Doc.Name;
-                    fsbt.Title = "Salva col nome";
-                    fsbt.FilterIndex = 1;
-                    rn = fsbt.Show();
+                    FileDialog fdsalva = objApp.get_FileDialog(MsoFileDialogType.msoFileDialogSaveAs);
+                    fdsalva.InitialFileName = FActivePriMusDoc.Doc.Name;
+                    fdsalva.Title = "Salva col nome";
+                    fdsalva.FilterIndex = 1;
+                    scelta = fdsalva.Show();
 
 
-                    if (rn == -1 && fsbt.FilterIndex > 2 && fsbt.FilterIndex != 6)
+                    if (scelta == -1 && fdsalva.FilterIndex > 2 && fdsalva.FilterIndex != 6)
                     {
                         MessageBox.Show("ATTENZIONE:\n Le funzionalità di PriMus-DCF for Word, non saranno disponibili per il formato selezionato.", "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     }
 
                     try
                     {
-                        if (rn == -1)
+                        if (scelta == -1)
                         {
-                            fsbt.Execute();
+                            fdsalva.Execute();
                         }
                     }
                     catch (System.Exception e)
@@ -2118,19 +2118,19 @@ namespace PriMusWord
         /// </summary>
         public void OnListOrComboSelectChange(int ControlID, object Target, int Selected, string Value)
         {
-            bool lo = false;
+            bool isVistaStampa = false;
             switch (ControlID)
             {
                 case ControlStampa:
-                    lo = false;
-                    lo = (FActivePriMusDoc.VistaAttiva == Constant.TP_VISTA_STAMPA);
+                    isVistaStampa = false;
+                    isVistaStampa = (FActivePriMusDoc.VistaAttiva == Constant.TP_VISTA_STAMPA);
                     FActivePriMusDoc.VistaAttiva = Selected - 1;
                     if (FActivePriMusDoc.IEditorX.TipoDoc == Constant.TP_DOC_LISTINO && Selected == 2)
                     {
                         FActivePriMusDoc.VistaAttiva = Selected;
                     }
                     AggiornaEditorVista();
-                    if (lo)
+                    if (isVistaStampa)
                     {
                         FActivePriMusDoc.Doc.SmartDocument.RefreshPane();
                     }
