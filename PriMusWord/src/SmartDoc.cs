@@ -23,7 +23,7 @@ namespace PriMusWord
         private const string cNAMESPACE = "PriMus-DCFWord";
         private const string cPDOCUMENTO = "PriMus-DCFWord#actionPertainsToEntireSchema";
         private const int cTYPES = 1;
-        private const int cNIMMAX_CONTROLLI = 24;
+        private const int cNUMMAX_CONTROLLI = 24;
 
         private const int ControlLogo = 1;
         private const int ControlFile = 2;
@@ -1491,7 +1491,7 @@ namespace PriMusWord
             switch (XMLTypeName)
             {
                 case cPDOCUMENTO:
-                    functionReturnValue = cNIMMAX_CONTROLLI;
+                    functionReturnValue = cNUMMAX_CONTROLLI;
                     break;
             }
             return functionReturnValue;
