@@ -944,22 +944,17 @@ namespace PriMusWord
                     scelta = fd.Show();
 
 
-                    if (scelta == -1 && FTableObj != null && FTableObj.ContainsKey(aDoc))
+                    try
                     {
                         // Filter entries 1, 2 and 6 are the ones the warning is not shown for. Any
                         // other index makes the user hear that the add-in features will not be
                         // available in the chosen format. A cancelled dialog saves nothing.
-                        if (fd.FilterIndex > 2 && fd.FilterIndex != 6)
-                        {
-                            MessageBox.Show("ATTENZIONE:\n Le funzionalità di PriMus-DCF for Word, non saranno disponibili per il formato selezionato.", "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                        }
-
-                    }
-
-                    try
-                    {
                         if (scelta == -1)
                         {
+                            if (FTableObj != null && FTableObj.ContainsKey(aDoc) && fd.FilterIndex > 2 && fd.FilterIndex != 6)
+                            {
+                                MessageBox.Show("ATTENZIONE:\n Le funzionalità di PriMus-DCF for Word, non saranno disponibili per il formato selezionato.", "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            }
                             fd.Execute();
                         }
                     }
@@ -1954,15 +1949,14 @@ namespace PriMusWord
                     scelta = fdsalva.Show();
 
 
-                    if (scelta == -1 && fdsalva.FilterIndex > 2 && fdsalva.FilterIndex != 6)
-                    {
-                        MessageBox.Show("ATTENZIONE:\n Le funzionalità di PriMus-DCF for Word, non saranno disponibili per il formato selezionato.", "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    }
-
                     try
                     {
                         if (scelta == -1)
                         {
+                            if (fdsalva.FilterIndex > 2 && fdsalva.FilterIndex != 6)
+                            {
+                                MessageBox.Show("ATTENZIONE:\n Le funzionalità di PriMus-DCF for Word, non saranno disponibili per il formato selezionato.", "PriMusWord", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            }
                             fdsalva.Execute();
                         }
                     }
